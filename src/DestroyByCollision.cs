@@ -1,0 +1,166 @@
+using UnityEngine;
+
+public class DestroyByCollision : MonoBehaviour
+{
+	public FreezeByCollision freezeByColl;
+	public string[] otherObjects;
+	public bool[] destroyOther;
+	public int explosionId;
+	public bool explosionDisabled = false;
+
+	private Transform myTransform;
+
+	public int objectId;
+
+	void OnEnable()
+	{
+		if (myTransform == null) 
+		{
+			myTransform = transform;
+		}
+
+        // Disables only Update; trigger callbacks still fire on a disabled MonoBehaviour.
+        enabled = false;
+	}
+
+    void OnTriggerEnter2D(Collider2D other)
+    {
+		if (freezeByColl != null) 
+		{
+			if (freezeByColl.frozen) 
+			{
+				return;
+			}
+		}
+
+		// Skips colliders already deactivated this frame by another hit.
+		if (!other.gameObject.activeInHierarchy) 
+		{
+			return;
+		}
+
+		// otherObjects and destroyOther are matched by index and must have the same length; only
+		// the first matching tag acts.
+		for (int i = 0; i < otherObjects.Length; i++) 
+		{
+			if (other.CompareTag (otherObjects [i])) 
+			{	
+				if (!explosionDisabled) 
+				{
+					GameObject explosion = ObjectPoolerScript.current.GetPooledObject (explosionId);
+
+					// With no pooled explosion free the whole hit is ignored, so this object
+					// survives.
+					if (explosion == null)
+						return;
+					
+					explosion.transform.position = myTransform.position;
+					explosion.SetActive (true);
+				}
+
+				gameObject.SetActive(false);
+
+				if (destroyOther [i]) 
+				{
+					other.gameObject.SetActive (false);
+				}
+
+				if (StatsController.instance != null) 
+				{
+					// Kills by the global shockwave are not counted in statistics.
+					if (!other.CompareTag ("GlobalShockwave")) 
+					{
+						if (gameObject.CompareTag ("Enemy")) 
+						{
+							StatsController.instance.enemiesKilled++;
+
+							if (other.CompareTag ("Rocket")) 
+							{
+								StatsController.instance.enemiesKilledByRocketLauncher++;
+							}
+							else if (other.CompareTag ("Fireball")) 
+							{
+								StatsController.instance.enemiesKilledByFlamethrower++;
+							}
+							else if (other.CompareTag ("LaserBeam")) 
+							{
+								StatsController.instance.enemiesKilledByLaserGun++;
+							}
+							else if (other.CompareTag ("LightningBolt")) 
+							{
+								StatsController.instance.enemiesKilledByLightningBird++;
+								StatsController.instance.enemiesKilledByLightningBirdSingleFlight++;
+							}
+
+							// Maps pooled object ids to enemy type indexes 0 to 6; other ids are
+							// not counted by type.
+							switch (objectId) 
+							{
+							case 14:
+								StatsController.instance.DestroyedEnemiesByType (0);
+								break;
+							case 16:
+								StatsController.instance.DestroyedEnemiesByType (1);
+								break;
+							case 4:
+								StatsController.instance.DestroyedEnemiesByType (2);
+								break;
+							case 28:
+								StatsController.instance.DestroyedEnemiesByType (3);
+								break;
+							case 3:
+								StatsController.instance.DestroyedEnemiesByType (4);
+								break;
+							case 2:
+								StatsController.instance.DestroyedEnemiesByType (5);
+								break;
+							case 1:
+								StatsController.instance.DestroyedEnemiesByType (6);
+								break;
+							}
+
+							if (StatsController.instance.shadowProtectionIsActive) 
+							{
+								StatsController.instance.enemiesKilledInShadowProtection++;
+							}
+
+							// Weapon ids 8 to 11 all count as bow kills.
+							switch (SaveManager.Instance.state.activeWeapon) 
+							{
+							case 8:
+							case 9:
+							case 10:
+							case 11:
+
+								StatsController.instance.enemiesKilledByBow++;
+								break;
+							case 13:
+								StatsController.instance.enemiesKilledBySword++;
+								break;
+							}
+						}
+						else if (gameObject.CompareTag ("HazardBomb")) 
+						{
+							StatsController.instance.bombsDestroyed++;
+						}
+						else if (gameObject.CompareTag ("HazardGear"))
+                        {
+							StatsController.instance.gearsDestroyed++;
+
+							if (other.CompareTag ("LaserBeam"))
+                            {
+								StatsController.instance.gearsDestroyedByLaserGun++;
+							}
+                        }
+						else if (gameObject.CompareTag ("EnemyBullet"))
+                        {
+							StatsController.instance.blockedEnemyBullets++;
+                        }
+                    }
+				}
+
+				return;
+			}
+		}
+    }
+}
