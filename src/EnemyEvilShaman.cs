@@ -176,11 +176,11 @@ public class EnemyEvilShaman : MonoBehaviour
         // player is captured once and kept fixed from then on.
         if (!isEnabled)
         {
-            // This skips the rest of this step only after deactivation, since SetActive(false)
-            // does not return from the method.
+            // After deactivation the rest of this step is skipped.
             if (gameController.IsGameOver())
             {
                 gameObject.SetActive(false);
+                return;
             }
             screenInWorldPointMax = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f));
             if (myTransform.position.x < screenInWorldPointMax.x - 2f)

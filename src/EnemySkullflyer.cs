@@ -124,8 +124,8 @@ public class EnemySkullflyer : MonoBehaviour
     private void Evade()
     {
         // The target runs between 1 and dodge, pointing away from the side of y = 0 the enemy is
-        // on. Random.Range accepts its bounds in either order.
-        targetManeuver = Random.Range(1f, dodge * -Mathf.Sign(transform.position.y));
+        // on.
+        targetManeuver = Random.Range(1f, dodge) * -Mathf.Sign(transform.position.y);
         // The integer range makes the next evade come after 0 or 1 s.
         evadeTime = Time.time + Random.Range(0, 2);
     }

@@ -244,6 +244,7 @@ public class StatsController : MonoBehaviour
         }
 
         //i - 8
+        SaveManager.Instance.state.achievementDataArray[8].value = usedSuperWeapons;
         if (!SaveManager.Instance.state.achievementDataArray[8].done && usedSuperWeapons == SaveManager.Instance.state.achievementDataArray[8].limitValue)
         {
             SaveManager.Instance.state.achievementDataArray[8].done = true;
@@ -402,6 +403,7 @@ public class StatsController : MonoBehaviour
         }
 
         //i - 30
+        SaveManager.Instance.state.achievementDataArray[30].value = discoveredGrounds;
         if (!SaveManager.Instance.state.achievementDataArray[30].done && discoveredGrounds == SaveManager.Instance.state.achievementDataArray[30].limitValue)
         {
             SaveManager.Instance.state.achievementDataArray[30].done = true;

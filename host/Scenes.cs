@@ -1,0 +1,22 @@
+// The scenes in build order, each made by its builder, and the settings the prefabs carry.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+	public static class Scenes
+	{
+		public static void Register()
+		{
+			Application.persistentDataPath = Make.Setting("GAME_DATA_DIR",
+				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ninja-runner"));
+			SceneManager.RegisterScene("Preloader", PreloaderScene.Build);
+			SceneManager.RegisterScene("MainMenu", MainMenuScene.Build);
+			SceneManager.RegisterScene("PreGameLoader", PreGameLoaderScene.Build);
+			SceneManager.RegisterScene("Tutorial", TutorialScene.Build);
+			SceneManager.RegisterScene("Game", GameScene.Build);
+		}
+	}
+}

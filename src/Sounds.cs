@@ -1,0 +1,7 @@
+/// <summary>
+/// Named sound ids (AudioController.soundClips indexes).
+/// </summary>
+public static class Sounds
+{
+    public const int FireBall = 16;
+}

@@ -1,0 +1,37 @@
+// Base of the tests: a fresh engine, an empty save folder and the host's scenes, run one test at a time.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	public abstract class SceneTest : IDisposable
+	{
+		protected SceneTest()
+		{
+			Host.Scenes.Register();
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+			Engine.Reset();
+		}
+
+		// Runs frames until the condition holds, at most the given count; true when it held.
+		protected static bool RunUntil(Func<bool> condition, int maxFrames = 3000)
+		{
+			for (int i = 0; i < maxFrames; i++)
+			{
+				if (condition()) return true;
+				Engine.Frame();
+			}
+			return condition();
+		}
+
+		public void Dispose()
+		{
+			Engine.Reset();
+			if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
+		}
+	}
+}
