@@ -21,10 +21,21 @@ namespace UnityEngine
 			set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
 		}
 
+		[NonSerialized] float angle;
+
+		// Unity's body angle is not wrapped (a turn and a half is 540); it is the transform's once that is turned otherwise.
 		public float rotation
 		{
-			get { return transform.rotation.eulerAngles.z; }
-			set { transform.rotation = Quaternion.Euler(0f, 0f, value); }
+			get
+			{
+				float z = transform.rotation.eulerAngles.z;
+				return Math.Abs(Math.IEEERemainder(angle - z, 360.0)) < 0.01 ? angle : z;
+			}
+			set
+			{
+				angle = value;
+				transform.rotation = Quaternion.Euler(0f, 0f, value);
+			}
 		}
 
 		// A force over one step, for a body of mass 1.
@@ -155,9 +166,16 @@ namespace UnityEngine
 				Bounds area = new Bounds(ps.transform.position, new Vector3(ps.collisionSize.x, ps.collisionSize.y, 0f));
 				foreach (Collider2D c in colliders)
 				{
-					if (c.transform.root != ps.transform.root && c.bounds.Intersects(area)) Engine.SendMessage(c.gameObject, "OnParticleCollision", ps.gameObject);
+					if (!Holds(c.transform, ps.transform) && c.bounds.Intersects(area)) Engine.SendMessage(c.gameObject, "OnParticleCollision", ps.gameObject);
 				}
 			}
+		}
+
+		// A system's particles miss the colliders of its own object and its parents (a pooled system shares its root with its targets).
+		static bool Holds(Transform holder, Transform t)
+		{
+			for (; t != null; t = t.parent) if (t == holder) return true;
+			return false;
 		}
 
 		// A body whose solid collider comes down onto the top of another solid collider stands on it.

@@ -178,10 +178,12 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { floats[name] = value; }
 		public void SetLayerWeight(int layerIndex, float weight) { layerWeights[layerIndex] = weight; }
 
+		// A state starts when its bool turns true.
 		public void SetBool(string name, bool value)
 		{
+			bool was = GetBool(name);
 			bools[name] = value;
-			if (value) Started(name);
+			if (value && !was) Started(name);
 		}
 
 		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }

@@ -1,6 +1,7 @@
 // Base of the tests: a fresh engine, an empty save folder and the host's scenes, run one test at a time.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,15 @@ namespace Game.Tests
 			Host.Scenes.Register();
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Engine.Reset();
+			UnityEngine.Random.InitState(1);
+			// A new launch: the game's static links to a store or a scene object start empty.
+			foreach (Type type in typeof(MainMenu).Assembly.GetTypes())
+			{
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					if (!f.IsLiteral && !f.IsInitOnly && (f.FieldType.IsInterface || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))) f.SetValue(null, null);
+				}
+			}
 		}
 
 		// Runs frames until the condition holds, at most the given count; true when it held.
