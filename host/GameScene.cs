@@ -1,5 +1,6 @@
 // The Game scene (build index 4): the player and its rig, the cameras and bounds, the ground generator, the
 // parallax background, and the game UI that GameController reads.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -53,8 +54,7 @@ namespace Host
 			player.fireballSpawn = Make.Obj("Fireball Spawn", player.transform, 1f, 0.2f).transform;
 			player.frostboltSpawn = Make.Obj("Frostbolt Spawn", player.transform, 1f, 0.2f).transform;
 			player.laserBeamSpawn = Make.Obj("Laser Beam Spawn", player.transform, 1f, 0.2f).transform;
-			Transform doe = player.transform.Find("Doe");
-			Transform weapons = doe.Find("Weapons") != null ? doe.Find("Weapons") : Make.Obj("Weapons", doe).transform;
+			Transform weapons = Make.Obj("Weapons", player.transform.Find("Doe")).transform;
 			Make.Inactive(Make.Add<Animator>("Rocket Launcher", weapons).gameObject).AddComponent<SpriteRenderer>();
 			Parts(Make.Inactive(Make.Obj("Flamethrower", weapons)).transform, "Tank", "Weapon");
 			Make.Inactive(Make.Add<SpriteRenderer>("Frost Gun", weapons).gameObject);
@@ -116,19 +116,19 @@ namespace Host
 			landscape.player = player;
 			landscape.parallaxCam = parallaxCam;
 			landscape.speed = -0.2f;
-			landscape.activeLandscapes = new System.Collections.Generic.List<Transform>();
-			landscape.availableLandscapes = new System.Collections.Generic.List<Transform>();
+			landscape.activeLandscapes = new List<Transform>();
+			landscape.availableLandscapes = new List<Transform>();
 			BGScrollerObjects props = Make.Add<BGScrollerObjects>("BG Objects");
 			props.bgLandscape = landscape;
 			props.player = player;
 			props.parallaxCam = parallaxCam;
 			props.speed = -0.4f;
-			props.activeObjects = new System.Collections.Generic.List<Transform>();
-			props.availableObjectsMountainValley = new System.Collections.Generic.List<Transform>();
-			props.availableObjectsWinterMountains = new System.Collections.Generic.List<Transform>();
-			props.availableObjectsDesert = new System.Collections.Generic.List<Transform>();
-			props.availableObjectsLavaValley = new System.Collections.Generic.List<Transform>();
-			System.Collections.Generic.List<Transform>[] regionProps = { props.availableObjectsMountainValley, props.availableObjectsWinterMountains, props.availableObjectsDesert, props.availableObjectsLavaValley };
+			props.activeObjects = new List<Transform>();
+			props.availableObjectsMountainValley = new List<Transform>();
+			props.availableObjectsWinterMountains = new List<Transform>();
+			props.availableObjectsDesert = new List<Transform>();
+			props.availableObjectsLavaValley = new List<Transform>();
+			List<Transform>[] regionProps = { props.availableObjectsMountainValley, props.availableObjectsWinterMountains, props.availableObjectsDesert, props.availableObjectsLavaValley };
 			for (int i = 0; i < 2; i++)
 			{
 				landscape.activeLandscapes.Add(Sized("Landscape " + i, landscape.transform, 20f, 4f, regions[0], i * 20f).transform);

@@ -83,7 +83,8 @@ namespace Host
 			object[] args = new object[parameters.Length];
 			if (parameters.Length == 1)
 			{
-				args[0] = parameters[0].ParameterType == typeof(PointerEventData) ? new PointerEventData() : (object)int.Parse(parts[1]);
+				Type parameter = parameters[0].ParameterType;
+				args[0] = parameter == typeof(PointerEventData) ? new PointerEventData() : parameter == typeof(string) ? parts[1] : (object)int.Parse(parts[1]);
 			}
 			method.Invoke(target, args);
 		}

@@ -215,15 +215,16 @@ namespace UnityEngine
 					if (a.bounds.Intersects(b.bounds)) now.Add(new KeyValuePair<Collider2D, Collider2D>(a, b));
 				}
 			}
-			foreach (KeyValuePair<Collider2D, Collider2D> pair in now)
-			{
-				Send(pair, touching.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
-			}
-			foreach (KeyValuePair<Collider2D, Collider2D> pair in touching)
+			HashSet<KeyValuePair<Collider2D, Collider2D>> before = touching;
+			touching = now;
+			foreach (KeyValuePair<Collider2D, Collider2D> pair in before)
 			{
 				if (!now.Contains(pair)) Send(pair, "OnTriggerExit2D");
 			}
-			touching = now;
+			foreach (KeyValuePair<Collider2D, Collider2D> pair in now)
+			{
+				Send(pair, before.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+			}
 		}
 
 		// Unity tells both colliders' objects and, where it is another object, the body each collider belongs to.

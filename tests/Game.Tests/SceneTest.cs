@@ -14,6 +14,8 @@ namespace Game.Tests
 		protected SceneTest()
 		{
 			Host.Scenes.Register();
+			// No server answers here unless a test starts one.
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:1");
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Engine.Reset();
 			UnityEngine.Random.InitState(1);

@@ -1,0 +1,50 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class EnemyTests : GameSceneTest
+	{
+		[Fact]
+		public void A_frozen_enemy_counts_its_kill_under_its_shot_kill_bit_with_ice_and_shatter_from_the_pool()
+		{
+			LoadGame();
+			int[] enemies = { ObjectPoolerInventory.Skyrider, ObjectPoolerInventory.Katon, ObjectPoolerInventory.Kawahige, ObjectPoolerInventory.BoarWarrior, ObjectPoolerInventory.DharkHound, ObjectPoolerInventory.FireNinja };
+			foreach (int id in enemies)
+			{
+				int shotBit = Kill(id, 12, null);
+				Assert.NotEqual(0, shotBit);
+				Assert.Equal(shotBit, Kill(id, 62, enemy =>
+				{
+					Assert.True(RunUntil(() => enemy.GetComponent<FreezeByCollision>().frozen, 5));
+					Assert.Equal(1, Active(ObjectPoolerInventory.Frozen));
+					int shatters = Active(ObjectPoolerInventory.FrozenExplosion);
+					Assert.True(RunUntil(() => !enemy.activeSelf, 60));
+					Assert.Equal(0, Active(ObjectPoolerInventory.Frozen));
+					Assert.Equal(shatters + 1, Active(ObjectPoolerInventory.FrozenExplosion));
+				}));
+			}
+		}
+
+		// Puts a shot of a pool id on an enemy and returns the type bits its kill counted.
+		int Kill(int id, int shotId, System.Action<GameObject> whileDying)
+		{
+			StatsController.instance.destroyedEnemiesByType = 0;
+			Vector3 at = player.transform.position + new Vector3(6f, 3f, 0f);
+			GameObject enemy = Spawn(id, at);
+			Spawn(shotId, at + (Vector3)enemy.GetComponent<Collider2D>().offset);
+			whileDying?.Invoke(enemy);
+			Assert.True(RunUntil(() => !enemy.activeSelf, 60), "enemy " + id + " shot " + shotId);
+			return StatsController.instance.destroyedEnemiesByType;
+		}
+
+		// Active pooled objects made from the prefab of a pool id.
+		static int Active(int id)
+		{
+			int count = 0;
+			string name = ObjectPoolerScript.current.pooledObjects[id].name + "(Clone)";
+			foreach (Transform t in ObjectPoolerScript.current.transform) if (t.name == name && t.gameObject.activeSelf) count++;
+			return count;
+		}
+	}
+}
