@@ -83,7 +83,7 @@ namespace Host
 			shockwave.isTrigger = true;
 			shockwave.size = new Vector2(20f, 12f);
 			shockwave.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
-			shockwave.gameObject.AddComponent<ClipEnd>();
+			shockwave.gameObject.AddComponent<ParticleSystem>().stopAction = ParticleSystemStopAction.Disable;
 			player.globalShockwave = Make.Inactive(shockwave.gameObject);
 			// The ground sensor's layer meets only grounds in Unity's collision matrix.
 			Physics2D.IgnoreCollision(sensorBox, shockwave);
@@ -137,7 +137,7 @@ namespace Host
 			for (int i = 0; i < 4; i++)
 			{
 				landscape.availableLandscapes.Add(Make.Inactive(Sized(regions[i], landscape.transform, 20f, 4f, regions[i]).gameObject).transform);
-				for (int j = 0; j < 2; j++) regionProps[i].Add(Make.Inactive(Sized(regions[i] + " Prop " + j, props.transform, 6f, 3f, regions[i]).gameObject).transform);
+				for (int j = 0; j < 4; j++) regionProps[i].Add(Make.Inactive(Sized(regions[i] + " Prop " + j, props.transform, 6f, 3f, regions[i]).gameObject).transform);
 			}
 			player.bgLandscape = landscape;
 			player.bgObjects = props;
@@ -318,20 +318,6 @@ namespace Host
 			PurchaseButton purchase = confirm.gameObject.AddComponent<PurchaseButton>();
 			confirm.onClick.AddListener(() => purchase.OnConfirmButtonClick(product));
 			return dialog;
-		}
-	}
-
-	// Stands in for the shockwave's clip, which turns the object off when it ends.
-	public class ClipEnd : MonoBehaviour
-	{
-		void OnEnable()
-		{
-			Invoke("End", 1f);
-		}
-
-		void End()
-		{
-			gameObject.SetActive(false);
 		}
 	}
 }

@@ -32,7 +32,7 @@ namespace Host
 			soul.shootSpawn = Spawn(f.gameObject);
 			soul.minShootWait = 2f;
 			soul.maxShootWait = 4f;
-			f.GetComponent<Animator>().AddEvent("Ground", 0f, "Jump");
+			f.GetComponent<Animator>().AddEvent("Ground", 0f, "Jump"); // the landing animation's event: hop again
 			Put(1, 2, f.gameObject);
 
 			f = Enemy(2, "Skullguard", 1.5f); // DharkHound: walks to and fro on a ground (EnemySkullguard)
@@ -97,7 +97,7 @@ namespace Host
 			Box(diamond, 0.5f, 0.5f);
 			Put(11, 6, diamond);
 
-			// Weapon shots (PlayerController.SetWeapon, PlayerControllerTutorial): CreateWeapons makes as many as the weapon needs.
+			// Weapon shots (PlayerController.SetWeapon, PlayerControllerTutorial): CreateWeapons makes as many as the weapon needs. Id 13 is unused.
 			Put(12, 0, Star("Weapon 0")); // weapon 0: spinning star (Movement, Rotate, OutOfScreenScript)
 			Put(41, 0, Star("Weapon 1")); // weapon 1: as 12
 			Put(42, 0, Star("Weapon 2")); // weapon 2: as 12
@@ -381,9 +381,12 @@ namespace Host
 			return rb;
 		}
 
+		// A burst that turns itself off when it ends.
 		static GameObject Effect(string name)
 		{
-			return Make.Add<ParticleSystem>(name).gameObject;
+			ParticleSystem ps = Make.Add<ParticleSystem>(name);
+			ps.stopAction = ParticleSystemStopAction.Disable;
+			return ps.gameObject;
 		}
 
 		// A ground 2.5 x 1 with a solid collider the player stands on (grounds.md).

@@ -76,6 +76,7 @@ namespace UnityEngine
 			}
 			ResumeCoroutines(false);
 			CallAll("LateUpdate");
+			ParticleSystem.StopEnded();
 			Camera.UpdateVisibility();
 			Input.EndFrame();
 			DestroyQueued();

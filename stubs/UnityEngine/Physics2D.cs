@@ -38,6 +38,13 @@ namespace UnityEngine
 			}
 		}
 
+		// An object turned off leaves the simulation, and comes back at rest.
+		internal override void Disabled()
+		{
+			velocity = Vector2.zero;
+			angularVelocity = 0f;
+		}
+
 		// A force over one step, for a body of mass 1.
 		public void AddForce(Vector2 force) { velocity = velocity + force * Time.fixedDeltaTime; }
 		public void AddTorque(float torque) { angularVelocity += torque * Time.fixedDeltaTime * Mathf.Rad2Deg; }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -17,11 +18,10 @@ namespace Game.Tests
 				Assert.Equal(shotBit, Kill(id, 62, enemy =>
 				{
 					Assert.True(RunUntil(() => enemy.GetComponent<FreezeByCollision>().frozen, 5));
-					Assert.Equal(1, Active(ObjectPoolerInventory.Frozen));
-					int shatters = Active(ObjectPoolerInventory.FrozenExplosion);
+					Assert.Single(Active(ObjectPoolerInventory.Frozen));
 					Assert.True(RunUntil(() => !enemy.activeSelf, 60));
-					Assert.Equal(0, Active(ObjectPoolerInventory.Frozen));
-					Assert.Equal(shatters + 1, Active(ObjectPoolerInventory.FrozenExplosion));
+					Assert.Empty(Active(ObjectPoolerInventory.Frozen));
+					Assert.Contains(Active(ObjectPoolerInventory.FrozenExplosion), shatter => shatter.position == enemy.transform.position);
 				}));
 			}
 		}
@@ -39,12 +39,12 @@ namespace Game.Tests
 		}
 
 		// Active pooled objects made from the prefab of a pool id.
-		static int Active(int id)
+		static List<Transform> Active(int id)
 		{
-			int count = 0;
+			List<Transform> active = new List<Transform>();
 			string name = ObjectPoolerScript.current.pooledObjects[id].name + "(Clone)";
-			foreach (Transform t in ObjectPoolerScript.current.transform) if (t.name == name && t.gameObject.activeSelf) count++;
-			return count;
+			foreach (Transform t in ObjectPoolerScript.current.transform) if (t.name == name && t.gameObject.activeSelf) active.Add(t);
+			return active;
 		}
 	}
 }
