@@ -6,7 +6,7 @@ namespace Host
 {
 	public static class Prefabs
 	{
-		// The server settings come from the environment (protocol: /work/notes/protocol.md).
+		// The server settings come from the environment (protocol: README.md).
 		public static GameObject SaveManager()
 		{
 			GameObject root = Make.Obj("SaveManager");
@@ -22,7 +22,7 @@ namespace Host
 			return Engine.Prefab(root);
 		}
 
-		// Clips by the ids in /work/notes/ids.md: 29 sounds, 14 weapon shots, 7 music tracks.
+		// Clips by the sound ids the scripts pass: 29 sounds, 14 weapon shots, 7 music tracks.
 		public static GameObject AudioController()
 		{
 			GameObject root = Make.Obj("AudioController");

@@ -1,5 +1,5 @@
 // Stands in for the game's web server: server time, user ids and names, and the online ranking.
-// Kept in memory only. Protocol: /work/notes/protocol.md (paths, query values, hashes, answers).
+// Kept in memory only. The protocol is in README.md.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -35,7 +35,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
 		}
 
-		// Another player's best score, sent signed as the game signs its requests (/work/notes/protocol.md).
+		// Another player's best score, sent signed as the game signs its requests (README.md).
 		public void AddScore(string name, int score, string date)
 		{
 			string secret = Environment.GetEnvironmentVariable("GAME_SECRET_KEY") ?? "local-secret";
