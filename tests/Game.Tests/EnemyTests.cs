@@ -26,6 +26,17 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void The_dragons_fire_burns_an_enemy_and_counts_a_dragon_kill()
+		{
+			LoadGame();
+			Vector3 at = player.transform.position + new Vector3(6f, 3f, 0f);
+			GameObject enemy = Spawn(ObjectPoolerInventory.Kawahige, at);
+			Spawn(20, at + new Vector3(-2.5f, 0f, 0f));
+			Assert.True(RunUntil(() => !enemy.activeSelf, 10));
+			Assert.Equal(1, StatsController.instance.enemiesKilledByRedDragon);
+		}
+
 		// Puts a shot of a pool id on an enemy and returns the type bits its kill counted.
 		int Kill(int id, int shotId, System.Action<GameObject> whileDying)
 		{
