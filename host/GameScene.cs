@@ -263,14 +263,7 @@ namespace Host
 			gc.diamondsPanelCloseBtn = Make.Inactive(Make.Button("Close Button", gc.diamondsPanel, gc.HideDiamondsPanel).gameObject);
 			Make.Inactive(gc.diamondsPanel.gameObject);
 
-			ProductRewardPanel reward = Make.Ui<ProductRewardPanel>("Product Reward Panel", canvas);
-			reward.productRewardPanel = reward.gameObject.AddComponent<CanvasGroup>();
-			reward.productRewardPanel.alpha = 0f;
-			reward.productRewardImage = Make.Ui<Image>("Reward Image", reward.transform);
-			reward.productRewardText = Make.Text("Reward Text", reward.transform);
-			reward.productThankYouText = Make.Text("Thank You Text", reward.transform, "THANK YOU!").gameObject;
-			reward.productImages = Make.Sprites("Product", 9);
-			gc.productRewardPanel = Make.Inactive(reward.gameObject).GetComponent<ProductRewardPanel>();
+			gc.productRewardPanel = Prefabs.RewardPanel(canvas);
 
 			gc.loadingGroup = Make.Ui<CanvasGroup>("Loading Group", canvas);
 			Make.Text("Loading Text", gc.loadingGroup.transform, "LOADING...");

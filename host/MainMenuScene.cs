@@ -70,15 +70,7 @@ namespace Host
 			menu.notificationText = Make.Text("Text", menu.notification);
 			Make.Inactive(menu.notification.gameObject);
 
-			ProductRewardPanel reward = Make.Ui<ProductRewardPanel>("Product Reward Panel", canvas);
-			reward.productRewardPanel = reward.gameObject.AddComponent<CanvasGroup>();
-			reward.productRewardPanel.alpha = 0f;
-			reward.productRewardImage = Make.Ui<Image>("Image", reward.transform);
-			reward.productRewardText = Make.Text("Text", reward.transform);
-			reward.productThankYouText = Make.Text("Thank You", reward.transform, "THANK YOU!").gameObject;
-			reward.productImages = Make.Sprites("Product", 9);
-			menu.productRewardPanel = reward;
-			Make.Inactive(reward.gameObject);
+			menu.productRewardPanel = Prefabs.RewardPanel(canvas);
 
 			// The diamonds counter stays on screen over the menus and the overlay.
 			Button diamonds = Make.Button("Diamonds Button", canvas, menu.ShowDiamondsPanel);

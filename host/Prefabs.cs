@@ -42,5 +42,19 @@ namespace Host
 			root.AddComponent<global::AdsController>();
 			return Engine.Prefab(root);
 		}
+
+		// The panel that thanks for a purchase or a watched video, in the menu and in the game (inactive).
+		public static ProductRewardPanel RewardPanel(Transform canvas)
+		{
+			ProductRewardPanel reward = Make.Ui<ProductRewardPanel>("Product Reward Panel", canvas);
+			reward.productRewardPanel = reward.gameObject.AddComponent<CanvasGroup>();
+			reward.productRewardPanel.alpha = 0f;
+			reward.productRewardImage = Make.Ui<UnityEngine.UI.Image>("Image", reward.transform);
+			reward.productRewardText = Make.Text("Text", reward.transform);
+			reward.productThankYouText = Make.Text("Thank You", reward.transform, "THANK YOU!").gameObject;
+			reward.productImages = Make.Sprites("Product", 9);
+			Make.Inactive(reward.gameObject);
+			return reward;
+		}
 	}
 }
