@@ -45,6 +45,7 @@ namespace Host
 			BoxCollider2D sensorBox = sensor.gameObject.AddComponent<BoxCollider2D>();
 			sensorBox.size = new Vector2(0.6f, 0.2f);
 			sensorBox.isTrigger = true;
+			sensor.gameObject.layer = Scenes.GroundCheckLayer;
 			player.checkGround = sensor.transform;
 			player.shootSpawnR = Make.Obj("Shoot Spawn R", player.transform, 0.8f, 0.2f).transform;
 			player.shootSpawnL = Make.Obj("Shoot Spawn L", player.transform, 0.8f, 0.4f).transform;
@@ -85,8 +86,6 @@ namespace Host
 			shockwave.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
 			shockwave.gameObject.AddComponent<ParticleSystem>().stopAction = ParticleSystemStopAction.Disable;
 			player.globalShockwave = Make.Inactive(shockwave.gameObject);
-			// The ground sensor's layer meets only grounds in Unity's collision matrix.
-			Physics2D.IgnoreCollision(sensorBox, shockwave);
 
 			GroundGenerator generator = Make.Add<GroundGenerator>("Ground Generator");
 			generator.tag = "GroundGenerator";

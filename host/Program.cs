@@ -26,11 +26,14 @@ namespace Host
 				{
 					Run(words[0], rest);
 				}
-				catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidOperationException)
+				catch (Exception e)
 				{
-					Console.WriteLine("? " + e.Message);
+					// A command the host can't take, or a script's exception in a handler: Unity logs it and plays on.
+					Console.WriteLine("? " + (e is TargetInvocationException ? e.InnerException : e).Message);
 				}
 			}
+			// The app is closed.
+			Engine.Broadcast("OnApplicationFocus", false);
 		}
 
 		static void Run(string command, string rest)
@@ -42,6 +45,12 @@ namespace Host
 					break;
 				case "press":
 					Press(rest);
+					break;
+				case "click":
+					Click(rest);
+					break;
+				case "focus":
+					Engine.Broadcast("OnApplicationFocus", bool.Parse(rest));
 					break;
 				case "tilt":
 					Input.SetAcceleration(new Vector3(float.Parse(rest, CultureInfo.InvariantCulture), 0f, -1f));
@@ -64,7 +73,31 @@ namespace Host
 			}
 		}
 
-		// What a button, a touch or an animation event does: calls the method on the active component of that type.
+		// A touch on the button of that name that the player sees, where it takes touches: its onClick runs.
+		public static void Click(string name)
+		{
+			foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
+			{
+				if (!Named(b.transform, name)) continue;
+				if (!b.enabled || !b.interactable) throw new InvalidOperationException("button " + name + " does not take touches");
+				b.onClick.Invoke();
+				return;
+			}
+			throw new InvalidOperationException("no active button " + name);
+		}
+
+		// A name may carry its parents' names before it, where several share it: "Weapon 3/Double Shoot".
+		static bool Named(Transform t, string path)
+		{
+			string[] names = path.Split('/');
+			for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
+			{
+				if (t == null || t.name != names[i]) return false;
+			}
+			return true;
+		}
+
+		// A touch area or an animation event: calls the method on the active component of that type.
 		public static void Press(string what)
 		{
 			string[] parts = what.Split(' ');
@@ -90,10 +123,12 @@ namespace Host
 		}
 
 		// What a player's touch does to a toggle, a slider or an input field named so: sets it and sends its event.
+		// An input field named by the whole argument is emptied.
 		public static void Set(string what)
 		{
-			int space = what.LastIndexOf(' ');
-			string name = what.Substring(0, space), value = what.Substring(space + 1);
+			bool empty = Array.Exists(UnityEngine.Object.FindObjectsOfType<InputField>(), field => field.name == what);
+			int space = empty ? what.Length : what.LastIndexOf(' ');
+			string name = what.Substring(0, space), value = empty ? "" : what.Substring(space + 1);
 			foreach (Selectable s in UnityEngine.Object.FindObjectsOfType<Selectable>())
 			{
 				if (s.name != name) continue;

@@ -37,6 +37,7 @@ namespace Host
 			BoxCollider2D feet = Make.Add<BoxCollider2D>("CheckGround", player.transform, 0f, -0.8f);
 			feet.isTrigger = true;
 			feet.size = new Vector2(0.6f, 0.2f);
+			feet.gameObject.layer = Scenes.GroundCheckLayer;
 			feet.gameObject.AddComponent<CheckGroundTutorial>().player = pc;
 			pc.checkGround = feet.transform;
 			pc.shootSpawnL = Make.Obj("ShootSpawnL", player.transform, 0.5f, 0.3f).transform;

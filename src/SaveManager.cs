@@ -157,8 +157,8 @@ public class SaveManager : MonoBehaviour {
         if (state.purchaseDoubleDiamonds) {
             stats.diamonds *= 2;
         }
-        // SaveStatistics adds this scene's time, not the run's
-        state.statisticalDataTotalGameTime += temp.gameTime;
+        // SaveStatistics adds this scene's time: the run's time takes its place
+        state.statisticalDataTotalGameTime += temp.gameTime - Time.timeSinceLevelLoad;
         stats.SaveStatistics();
         stats.SaveAchievements();
 

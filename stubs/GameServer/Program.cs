@@ -1,7 +1,8 @@
 // Stands in for the game's web server: server time, user ids and names, and the online ranking.
-// Kept in memory only. The protocol is in README.md.
+// The users and their best scores are kept in a file (GAME_SERVER_DATA), loaded at start. The protocol is in README.md.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
@@ -21,13 +22,20 @@ static class Program
     const int RankLimit = 100;
 
     static string secret;
-    static readonly Dictionary<int, User> users = new Dictionary<int, User>();
+    static string dataFile;
+    static readonly JsonSerializerOptions withFields = new JsonSerializerOptions { IncludeFields = true };
+    static Dictionary<int, User> users = new Dictionary<int, User>();
     static long scoreCount;
 
     static void Main()
     {
         string port = Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "8765";
         secret = Environment.GetEnvironmentVariable("GAME_SECRET_KEY") ?? "local-secret";
+        dataFile = Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? Path.Combine(AppContext.BaseDirectory, "players.json");
+        if (File.Exists(dataFile)) {
+            users = JsonSerializer.Deserialize<Dictionary<int, User>>(File.ReadAllText(dataFile), withFields);
+            scoreCount = users.Values.Select(u => u.scoreOrder).DefaultIfEmpty().Max();
+        }
         string prefix = "http://127.0.0.1:" + port + "/";
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add(prefix);
@@ -68,12 +76,14 @@ static class Program
                 CheckHash(query, userName + secret + userName);
                 int id = users.Count + 1;
                 users[id] = new User { name = userName };
+                Save();
                 return id.ToString();
             }
             case "/change_user_name": {
                 string userId = Value(query, "user_id"), userName = Value(query, "user_name");
                 CheckHash(query, userId + userName + secret + userId);
                 FindUser(userId).name = userName;
+                Save();
                 return "OK";
             }
             case "/add_score": {
@@ -85,6 +95,7 @@ static class Program
                     user.score = newScore;
                     user.date = date;
                     user.scoreOrder = ++scoreCount;
+                    Save();
                 }
                 return "OK";
             }
@@ -105,6 +116,11 @@ static class Program
             }
         }
         throw new RequestError(404, "Not found");
+    }
+
+    static void Save()
+    {
+        File.WriteAllText(dataFile, JsonSerializer.Serialize(users, withFields));
     }
 
     static string Value(System.Collections.Specialized.NameValueCollection query, string key)

@@ -149,6 +149,12 @@ namespace UnityEngine
 			}
 		}
 
+		// Sends a message to every script of every active object, as Unity tells them the application's focus.
+		public static void Broadcast(string method, object argument)
+		{
+			foreach (GameObject go in objects.ToArray()) if (!go.destroyed) SendMessage(go, method, argument);
+		}
+
 		// Sends a message to every script on the object, enabled or not, while the object is active.
 		internal static void SendMessage(GameObject go, string method, object argument)
 		{
@@ -356,9 +362,7 @@ namespace UnityEngine
 				}
 				catch (Exception e)
 				{
-					exceptions.Add(e);
-					Debug.LogError(co.owner.GetType().Name + " coroutine: " + e);
-					co.done = true;
+					Fail(co, e);
 					return;
 				}
 				if (!more)
@@ -406,11 +410,27 @@ namespace UnityEngine
 			object wait = co.wait;
 			if (wait is WaitForSeconds) return Time.time >= co.until - 1e-4f;
 			if (wait is WaitForSecondsRealtime) return Time.realtime >= co.until - 1e-4f;
-			if (wait is WaitUntil) return ((WaitUntil)wait).predicate();
-			if (wait is WaitWhile) return !((WaitWhile)wait).predicate();
+			try
+			{
+				if (wait is WaitUntil) return ((WaitUntil)wait).predicate();
+				if (wait is WaitWhile) return !((WaitWhile)wait).predicate();
+			}
+			catch (Exception e)
+			{
+				Fail(co, e);
+				return false;
+			}
 			if (wait is AsyncOperation) return ((AsyncOperation)wait).isDone;
 			if (wait is Coroutine) return ((Coroutine)wait).done;
 			return true;
+		}
+
+		// Unity logs a routine's exception, its own or its condition's, and stops the routine.
+		static void Fail(Coroutine co, Exception e)
+		{
+			exceptions.Add(e);
+			Debug.LogError(co.owner.GetType().Name + " coroutine: " + e);
+			co.done = true;
 		}
 	}
 

@@ -126,6 +126,15 @@ namespace UnityEngine
 			ignored.Add(new KeyValuePair<Collider2D, Collider2D>(collider2, collider1));
 		}
 
+		// Unity's layer collision matrix, a project setting: scenes and resets leave it as it is.
+		static int[] ignoredLayers = new int[32];
+
+		public static void IgnoreLayerCollision(int layer1, int layer2)
+		{
+			ignoredLayers[layer1] |= 1 << layer2;
+			ignoredLayers[layer2] |= 1 << layer1;
+		}
+
 		public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
 		{
 			foreach (Collider2D c in Active<Collider2D>())
@@ -206,7 +215,10 @@ namespace UnityEngine
 			rb.velocity = new Vector2(rb.velocity.x, 0f);
 		}
 
-		static bool IsIgnored(Collider2D a, Collider2D b) { return ignored.Contains(new KeyValuePair<Collider2D, Collider2D>(a, b)); }
+		static bool IsIgnored(Collider2D a, Collider2D b)
+		{
+			return ignored.Contains(new KeyValuePair<Collider2D, Collider2D>(a, b)) || (ignoredLayers[a.gameObject.layer] & (1 << b.gameObject.layer)) != 0;
+		}
 
 		static void Triggers(List<Collider2D> colliders)
 		{

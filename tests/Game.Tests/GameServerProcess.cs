@@ -15,6 +15,7 @@ namespace Game.Tests
 	{
 		readonly Process process;
 		readonly string url;
+		readonly string dataFile = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N") + ".json");
 
 		public GameServerProcess()
 		{
@@ -28,6 +29,7 @@ namespace Game.Tests
 			string dll = Path.GetFullPath(Path.Combine(bin, "../../../../../stubs/GameServer/bin", configuration, "net10.0/GameServer.dll"));
 			ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + dll + "\"") { RedirectStandardOutput = true };
 			info.Environment["GAME_SERVER_PORT"] = port.ToString();
+			info.Environment["GAME_SERVER_DATA"] = dataFile;
 			process = Process.Start(info);
 			string line;
 			while ((line = process.StandardOutput.ReadLine()) != null && !line.StartsWith("listening on")) { }
@@ -59,6 +61,7 @@ namespace Game.Tests
 				process.WaitForExit();
 			}
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+			File.Delete(dataFile);
 		}
 	}
 }

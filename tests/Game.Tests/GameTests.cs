@@ -124,6 +124,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void A_run_cut_off_at_the_resurrection_menu_by_a_lost_focus_is_counted_at_the_next_start()
+		{
+			LoadGame();
+			Die();
+			int score = game.GetScore();
+			float runTime = state.gameStatsTempSave.gameTime;
+			Engine.Broadcast("OnApplicationFocus", false);
+
+			Engine.Reset();
+			SceneManager.LoadNow("MainMenu");
+			SaveState saved = SaveManager.Instance.state;
+			Assert.True(RunUntil(() => saved.gameStatsTempSave == null, 100));
+			Assert.Equal(1, saved.statisticalDataArray[16]);
+			Assert.Equal(score, saved.statisticalDataBestScore.score);
+			Assert.Equal(score, saved.statisticalDataTotalDistance);
+			Assert.Equal(runTime, saved.statisticalDataTotalGameTime, 4);
+		}
+
+		[Fact]
 		public void Resurrection_by_diamonds_brings_the_player_back_and_doubles_the_price()
 		{
 			LoadGame();
