@@ -29,6 +29,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Sensitivity_and_calibration_are_saved_and_shown_after_a_restart_and_reset_clears_calibration()
+		{
+			OpenSettings();
+			Host.Program.Set("Sensitivity 3");
+			Vector3 tilt = new Vector3(0.6f, 0f, -0.8f);
+			Input.SetAcceleration(tilt);
+			Click(menu.settingsPanel.Find("Middle/Settings Container/Calibrate"));
+			Assert.Equal("ACCELEROMETER WAS CALIBRATED", menu.notificationText.text);
+			Engine.Frames(30);
+			Click(menu.settingsPanelCloseBtn.transform);
+
+			Engine.Reset();
+			OpenSettings();
+			Settings settings = menu.settingsPanel.GetComponent<Settings>();
+			Assert.Equal("3", settings.sensitivityValue.text);
+			Assert.Equal(3f, settings.sensitivitySlider.value);
+			AccelerometerSettings saved = State.accelerometerSettings;
+			Assert.True(saved.calibration);
+			Vector3 neutral = saved.calibrationMatrix.MultiplyVector(tilt);
+			Assert.True(Vector3.Distance(new Vector3(0f, 0f, -1f), neutral) < 0.001f, neutral.ToString());
+			Click(menu.settingsPanel.Find("Middle/Settings Container/Reset Calibration"));
+			Assert.False(saved.calibration);
+		}
+
+		[Fact]
 		public void Music_switched_off_stops_and_on_plays_again_and_the_shaman_track_is_5()
 		{
 			OpenSettings();

@@ -45,6 +45,36 @@ namespace Game.Tests
 	public class MenuTests : MenuTest
 	{
 		[Fact]
+		public void Tabs_open_their_panels_and_the_back_key_closes_a_panel_or_asks_to_quit()
+		{
+			OpenMenu();
+			OpenShop(2);
+			Assert.True(RunUntil(() => !menu.menuContainer.GetChild(0).gameObject.activeSelf, 100));
+			Assert.True(menu.shopPanels[2].gameObject.activeSelf && !menu.shopPanels[0].gameObject.activeSelf);
+			Click(menu.menuContainer.GetChild(1).Find("Back Button"));
+			Engine.Frames(60);
+			Click(menu.mainButtons[1]);
+			Engine.Frames(60);
+			Click(menu.statsTopPanelButtons[2]);
+			Assert.True(menu.statsPanels[2].gameObject.activeSelf && !menu.statsPanels[0].gameObject.activeSelf);
+			Assert.False(menu.menuContainer.GetChild(1).gameObject.activeSelf);
+			Click(menu.menuContainer.GetChild(2).Find("Back Button"));
+			Engine.Frames(60);
+
+			Click(menu.mainButtons[3]);
+			Engine.Frames(30);
+			Input.PressKey(KeyCode.Escape);
+			Engine.Frame();
+			Assert.True(RunUntil(() => !menu.settingsPanel.gameObject.activeSelf, 100));
+			Assert.False(menu.dialogPanel.gameObject.activeSelf);
+			Input.PressKey(KeyCode.Escape);
+			Engine.Frame();
+			Assert.Contains("DO YOU WANT TO QUIT MONSTER NINJA?", Host.Program.Screen());
+			ConfirmDialog();
+			Assert.True(Application.quitRequested);
+		}
+
+		[Fact]
 		public void Shop_buys_and_equips_a_skin_that_is_still_owned_after_a_restart()
 		{
 			OpenMenu();
