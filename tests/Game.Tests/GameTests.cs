@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -121,6 +123,35 @@ namespace Game.Tests
 			Assert.Equal(score, state.onlineRankingDataToSendList[0].score);
 			Assert.Equal(2, state.diamonds);
 			Assert.Null(state.gameStatsTempSave);
+		}
+
+		[Fact]
+		public void Back_in_the_menu_the_stats_show_games_played_total_and_average_distance_and_a_reached_achievement_done()
+		{
+			LoadGame();
+			state.statisticalDataArray[16] = 1;
+			state.statisticalDataTotalDistance = 100;
+			state.achievementDataArray[9].value = 24;
+			Die();
+			int score = game.GetScore();
+			Program.Press("GameController.GameOverMenu");
+			Assert.True(RunUntil(() => game.gameOverMenu.activeInHierarchy, 100));
+			Program.Press("GameController.MainMenu");
+			Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu", 100));
+			MainMenu menu = Object.FindObjectsOfType<MainMenu>()[0];
+			Assert.True(RunUntil(() => !menu.loadingGroup.gameObject.activeSelf, 200));
+
+			Program.Press("MainMenu.OnStatsClick");
+			Engine.Frames(60);
+			List<string> screen = Program.Screen();
+			Assert.Equal("2", screen[screen.IndexOf("GAMES PLAYED") + 1]);
+			Assert.Equal((100 + score) + "m", screen[screen.IndexOf("TOTAL DISTANCE") + 1]);
+			Assert.Equal((100 + score) / 2 + "m", screen[screen.IndexOf("AVERAGE DISTANCE") + 1]);
+			Program.Press("MainMenu.OnStatsTopPanelButtonClick 2");
+			Transform freeFall = menu.statsPanels[2].GetChild(System.Array.IndexOf(new AchievementsData().achievements, 9));
+			Assert.Equal("FREE FALL", freeFall.Find("Title").GetComponent<Text>().text);
+			Assert.Same(menu.achievementImages[1], freeFall.Find("Preview").GetComponent<Image>().sprite);
+			Assert.Same(menu.achievementImages[0], menu.statsPanels[2].GetChild(0).Find("Preview").GetComponent<Image>().sprite);
 		}
 
 		[Fact]
