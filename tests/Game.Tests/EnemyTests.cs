@@ -37,6 +37,34 @@ namespace Game.Tests
 			Assert.Equal(1, StatsController.instance.enemiesKilledByRedDragon);
 		}
 
+		[Fact]
+		public void The_shaman_sends_hazards_a_shot_hazard_counts_as_destroyed_and_two_shots_kill_the_shaman()
+		{
+			LoadGame();
+			// The flights' floor at the screen's bottom keeps the running player from falling meanwhile.
+			player.bottomBounds.SetActive(true);
+			game.newEvilShamanLimitRange = Vector2.zero;
+			game.SetNewEvilShamanLimit();
+			Assert.True(RunUntil(() => game.evilShamanIsActive, 10));
+			Transform shaman = Active(28)[0];
+			Assert.True(RunUntil(() => Active(5).Count + Active(15).Count > 0, 300));
+			Transform hazard = Active(5).Count > 0 ? Active(5)[0] : Active(15)[0];
+			Spawn(12, hazard.position);
+			Assert.True(RunUntil(() => !hazard.gameObject.activeSelf, 5));
+			Assert.Equal(1, StatsController.instance.bombsDestroyed + StatsController.instance.gearsDestroyed);
+
+			for (int shot = 1; shot <= 2; shot++)
+			{
+				Assert.Equal(0, StatsController.instance.evilShamanKills);
+				Spawn(12, shaman.position + new Vector3(0f, 0.7f, 0f));
+				Engine.Frames(2);
+			}
+			Assert.Equal(1, StatsController.instance.evilShamanKills);
+			Assert.Equal(1 << EnemiesDestroyed.FireSpirit, StatsController.instance.destroyedEnemiesByType);
+			Assert.True(RunUntil(() => !shaman.gameObject.activeSelf, 200));
+			Assert.False(game.evilShamanIsActive);
+		}
+
 		// Puts a shot of a pool id on an enemy and returns the type bits its kill counted.
 		int Kill(int id, int shotId, System.Action<GameObject> whileDying)
 		{
