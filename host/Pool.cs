@@ -180,6 +180,7 @@ namespace Host
 			GroundTimer timer = ground.AddComponent<GroundTimer>();
 			timer.coll1 = Box(ground, 2.5f, 1f, false);
 			timer.coll2 = Box(ground, 2.5f, 0.2f, false, 0.4f);
+			ground.AddComponent<PlatformEffector2D>();
 			for (int i = 0; i < 8; i++)
 			{
 				GameObject piece = Make.Obj("Piece " + i, ground.transform, -1.09375f + i * 0.3125f);
@@ -389,12 +390,13 @@ namespace Host
 			return ps.gameObject;
 		}
 
-		// A ground 2.5 x 1 with a solid collider the player stands on (grounds.md).
+		// A ground 2.5 x 1 with a solid collider the player stands on and jumps up through (grounds.md).
 		static GameObject Ground(string tag, bool body)
 		{
 			GameObject go = Root(tag, tag, 2.5f, 1f);
 			go.layer = GroundLayer;
 			Box(go, 2.5f, 1f, false);
+			go.AddComponent<PlatformEffector2D>();
 			if (body) Body(go, 1f).isKinematic = true;
 			return go;
 		}

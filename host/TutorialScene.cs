@@ -49,6 +49,7 @@ namespace Host
 			ground.layer = GroundLayer;
 			ground.AddComponent<SpriteRenderer>().size = new Vector2(2.5f, 1f);
 			ground.AddComponent<BoxCollider2D>().size = new Vector2(2.5f, 1f);
+			ground.AddComponent<PlatformEffector2D>();
 			GroundGeneratorTutorial generator = Make.Add<GroundGeneratorTutorial>("Ground Generator");
 			generator.player = pc;
 			generator.groundPrefab = Engine.Prefab(ground);

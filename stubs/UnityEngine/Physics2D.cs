@@ -1,5 +1,5 @@
 // Stands in for Unity's 2D physics (UnityEngine), plainly: bodies move by velocity and gravity each fixed step,
-// colliders are boxes, overlaps send OnTriggerEnter2D/Stay2D/Exit2D, a falling body stops on top of a solid collider,
+// colliders are boxes, overlaps send OnTriggerEnter2D/Stay2D/Exit2D, a body stops on top of or under a solid collider,
 // and playing particle systems that collide send OnParticleCollision. No rotation dynamics, no friction.
 using System;
 using System.Collections.Generic;
@@ -101,6 +101,11 @@ namespace UnityEngine
 		internal override Vector2 Size { get { return size; } }
 	}
 
+	// One way: the solid colliders of its object stop a body coming down onto them, not one going up into them.
+	public class PlatformEffector2D : Behaviour
+	{
+	}
+
 	public static class Physics2D
 	{
 		class PairComparer : IEqualityComparer<KeyValuePair<Collider2D, Collider2D>>
@@ -159,12 +164,10 @@ namespace UnityEngine
 			List<Collider2D> colliders = Active<Collider2D>();
 			foreach (Rigidbody2D rb in Active<Rigidbody2D>())
 			{
-				float bottom = float.MaxValue;
-				foreach (Collider2D c in colliders) if (!c.isTrigger && c.attachedRigidbody == rb) bottom = Math.Min(bottom, c.bounds.min.y);
 				if (!rb.isKinematic) rb.velocity = rb.velocity + gravity * (rb.gravityScale * dt);
 				rb.position = rb.position + rb.velocity * dt;
 				if (!rb.freezeRotation && rb.angularVelocity != 0f) rb.rotation = rb.rotation + rb.angularVelocity * dt;
-				if (!rb.isKinematic && rb.velocity.y <= 0f && bottom != float.MaxValue) Land(rb, bottom, colliders);
+				if (!rb.isKinematic) Land(rb, rb.velocity.y * dt, colliders);
 			}
 			Triggers(colliders);
 			foreach (ParticleSystem ps in Active<ParticleSystem>())
@@ -185,8 +188,10 @@ namespace UnityEngine
 			return false;
 		}
 
-		// A body whose solid collider comes down onto the top of another solid collider stands on it.
-		static void Land(Rigidbody2D rb, float previousBottom, List<Collider2D> colliders)
+		// A body whose solid collider comes down onto the top of another solid collider stands on it; one that goes up
+		// into the bottom of one without a platform effector stops under it. The whole way it moved in the step counts,
+		// so a fast body does not pass through.
+		static void Land(Rigidbody2D rb, float moved, List<Collider2D> colliders)
 		{
 			float lift = 0f;
 			foreach (Collider2D mine in colliders)
@@ -197,11 +202,12 @@ namespace UnityEngine
 				{
 					if (other.isTrigger || other.attachedRigidbody == rb || IsIgnored(mine, other)) continue;
 					Bounds o = other.bounds;
-					if (!b.Intersects(o) || o.max.y > previousBottom + 0.05f) continue;
-					lift = Math.Max(lift, o.max.y - b.min.y);
+					if (b.max.x < o.min.x || b.min.x > o.max.x) continue;
+					if (moved <= 0f && o.max.y >= b.min.y && o.max.y <= b.min.y - moved + 0.05f) lift = Math.Max(lift, o.max.y - b.min.y);
+					if (moved > 0f && other.GetComponent<PlatformEffector2D>() == null && o.min.y <= b.max.y && o.min.y >= b.max.y - moved - 0.05f) lift = Math.Min(lift, o.min.y - b.max.y);
 				}
 			}
-			if (lift <= 0f) return;
+			if (lift == 0f) return;
 			rb.position = new Vector2(rb.position.x, rb.position.y + lift);
 			rb.velocity = new Vector2(rb.velocity.x, 0f);
 		}

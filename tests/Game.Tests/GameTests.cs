@@ -100,6 +100,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void A_dragon_flight_held_up_stays_under_the_top_bounds()
+		{
+			LoadGame();
+			state.tutorialRedDragonDone = true;
+			Spawn(37, player.transform.position);
+			Assert.True(RunUntil(() => player.powerUps.dragonIsActive, 10));
+			Program.Press("OnGroundTouch.OnPointerDown");
+			float top = player.topBounds.transform.position.y - (player.topBounds.GetComponent<BoxCollider2D>().size.y + player.GetComponent<BoxCollider2D>().size.y) / 2f;
+			Assert.False(RunUntil(() => player.transform.position.y > top + 0.01f, 300));
+			Assert.True(player.transform.position.y > top - 0.5f);
+		}
+
+		[Fact]
 		public void A_fall_ends_the_run_and_game_over_saves_score_statistics_achievements_ranking_and_doubled_diamonds()
 		{
 			LoadGame();
