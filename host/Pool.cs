@@ -189,7 +189,7 @@ namespace Host
 			}
 			Put(19, 8, ground);
 
-			GameObject fire = Make.Obj("Dragon Fire"); // fire of the dragon's mouth, burning what is ahead (DragonFire; DestroyByParticleCollision)
+			GameObject fire = Effect("Dragon Fire"); // fire of the dragon's mouth, burning what is ahead, off when its flames end (DragonFire; DestroyByParticleCollision)
 			fire.AddComponent<DragonFire>();
 			ParticleSystem flames = Make.Add<ParticleSystem>("Flames", fire.transform, 2.5f);
 			flames.tag = "DragonFire";
