@@ -459,10 +459,11 @@ namespace Host
 			return go;
 		}
 
-		// The solid foot a hopping object stands on, its bottom at depth under the root.
+		// The solid foot a hopping object stands on, its bottom at depth under the root; it meets only the grounds.
 		static GameObject Feet(GameObject go, float depth)
 		{
 			GameObject feet = Make.Obj("Check Ground", go.transform, 0f, 0.1f - depth);
+			feet.layer = Scenes.GroundCheckLayer;
 			Box(feet, 0.5f, 0.2f, false);
 			return feet;
 		}

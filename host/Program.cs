@@ -144,14 +144,15 @@ namespace Host
 			throw new InvalidOperationException("no active widget " + name);
 		}
 
-		// The stand-in's screen: the scene's name and the text of every active Text.
+		// The stand-in's screen: the scene's name and the text of every active Text and input field.
 		public static System.Collections.Generic.List<string> Screen()
 		{
 			System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
 			lines.Add("[" + SceneManager.GetActiveScene().name + "]");
-			foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
+			foreach (Behaviour b in UnityEngine.Object.FindObjectsOfType<Behaviour>())
 			{
-				if (t.enabled && t.text.Length > 0) lines.Add(t.text);
+				string text = b is Text ? ((Text)b).text : b is InputField ? ((InputField)b).text : "";
+				if (b.enabled && text.Length > 0) lines.Add(text);
 			}
 			return lines;
 		}

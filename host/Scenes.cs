@@ -16,6 +16,8 @@ namespace Host
 			for (int layer = 0; layer < 32; layer++) if (layer != 8) Physics2D.IgnoreLayerCollision(GroundCheckLayer, layer);
 			Application.persistentDataPath = Make.Setting("GAME_DATA_DIR",
 				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ninja-runner"));
+			// The platform the player is built for.
+			Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), Make.Setting("GAME_PLATFORM", "LinuxPlayer"));
 			SceneManager.RegisterScene("Preloader", PreloaderScene.Build);
 			SceneManager.RegisterScene("MainMenu", MainMenuScene.Build);
 			SceneManager.RegisterScene("PreGameLoader", PreGameLoaderScene.Build);

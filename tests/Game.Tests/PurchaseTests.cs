@@ -52,6 +52,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void On_an_iPhone_the_settings_restore_purchases_and_nothing_is_granted()
+		{
+			System.Environment.SetEnvironmentVariable("GAME_PLATFORM", "IPhonePlayer");
+			Host.Scenes.Register();
+			System.Environment.SetEnvironmentVariable("GAME_PLATFORM", null);
+			OpenMenu();
+			Click(menu.mainButtons[3]);
+			Host.Program.Click("Restore Purchases");
+			Assert.True(menu.notification.gameObject.activeSelf);
+			Assert.Equal("PURCHASES RESTORED", menu.notificationText.text);
+			Assert.Equal(0, State.diamonds);
+			Assert.False(State.purchaseNoAds);
+		}
+
+		[Fact]
 		public void The_diamonds_video_ad_adds_150_and_starts_the_cooldown()
 		{
 			using (new GameServerProcess())
