@@ -192,6 +192,18 @@ public class ObjectPoolerScript : MonoBehaviour
 		}
 	}
 
+	// Children are moved under the pool and deactivated so they are not lost when
+	// their parent object is disabled.
+	public void ReturnChildren (Transform parent)
+	{
+		while(parent.childCount > 0)
+		{
+			Transform child = parent.GetChild(0);
+			child.parent = myTransform;
+			child.gameObject.SetActive(false);
+		}
+	}
+
 	public void DisableObjects ()
 	{
 		if(this != null)
@@ -211,16 +223,7 @@ public class ObjectPoolerScript : MonoBehaviour
 			{
 				if(i == 6 || i == 7)
 				{
-					Transform shamanTransform = pool[i][j].transform;
-
-					// Children are moved under the pool and deactivated so they are not lost when
-					// their parent object is disabled.
-					while(shamanTransform.childCount > 0)
-					{
-						Transform staffTransform = shamanTransform.GetChild(0);
-						staffTransform.parent = myTransform;
-						staffTransform.gameObject.SetActive(false);
-					}
+					ReturnChildren(pool[i][j].transform);
 				}
 
 				pool[i][j].SetActive(false);

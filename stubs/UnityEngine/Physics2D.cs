@@ -213,7 +213,7 @@ namespace UnityEngine
 					Bounds o = other.bounds;
 					if (b.max.x < o.min.x || b.min.x > o.max.x) continue;
 					if (moved <= 0f && o.max.y >= b.min.y && o.max.y <= b.min.y - moved + 0.05f) lift = Math.Max(lift, o.max.y - b.min.y);
-					if (moved > 0f && other.GetComponent<PlatformEffector2D>() == null && o.min.y <= b.max.y && o.min.y >= b.max.y - moved - 0.05f) lift = Math.Min(lift, o.min.y - b.max.y);
+					if (moved > 0f && o.min.y <= b.max.y && o.min.y >= b.max.y - moved - 0.05f && other.GetComponent<PlatformEffector2D>() == null) lift = Math.Min(lift, o.min.y - b.max.y);
 				}
 			}
 			if (lift == 0f) return;
