@@ -107,8 +107,8 @@ public class BGScrollerLandscape : MonoBehaviour
 
 		lastBackground = activeLandscapes [activeLandscapes.Count - 1];
 
-		// A new tile is spawned as soon as the last tile's right edge is on screen, placed just
-		// past the right screen edge.
+		// A new tile is spawned as soon as the last tile's right edge is on screen, placed against
+		// the last tile.
 		if (lastBackground.position.x + bgSizeX / 2.0f <= screenInWorldPointMax.x) 
 		{						
 			// Throws if the available pool is empty, so the pool must hold enough tiles to cover
@@ -116,7 +116,7 @@ public class BGScrollerLandscape : MonoBehaviour
 			newBackground = availableLandscapes [Random.Range (0, availableLandscapes.Count)];
 			availableLandscapes.Remove (newBackground);
 			activeLandscapes.Add (newBackground);
-			newBackground.position = new Vector3 (screenInWorldPointMax.x + bgSizeX / 2.0f, posY, newBackground.position.z);
+			newBackground.position = new Vector3 (lastBackground.position.x + bgSizeX, posY, newBackground.position.z);
 			newBackground.gameObject.SetActive (true);
 		}
 

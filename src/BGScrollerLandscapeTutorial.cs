@@ -23,11 +23,12 @@ public class BGScrollerLandscapeTutorial : MonoBehaviour
         // 4-unit-tall sprite with the screen bottom at -5 gets y = -3.1.
         float posY = screenPointWorld.y + height / 2 - 0.1f;
         activeBg.position = new Vector3(activeBg.position.x, posY, activeBg.position.z);
+        lastPlayerPosX = player.myTransform.position.x;
     }
     private void Update()
     {
-        // Positive when the player moved left since the last frame. The field starts at 0, so the
-        // first frame's delta is the player's whole x.
+        // Positive when the player moved left since the last frame. The field starts at the
+        // player's x from Start.
         float posX = (lastPlayerPosX - player.myTransform.position.x);
         // The background follows the player's motion scaled by speed; below 1 it lags behind the
         // camera, giving parallax.

@@ -28,9 +28,9 @@ public class Clouds : MonoBehaviour
 
 		if (rightEdge <= screenInWorldPointMin.x) 
 		{
-			// Wraps a cloud that leaves the left edge so that its left edge sits on the left
+			// Wraps a cloud that leaves the left edge so that its left edge sits on the right
 			// screen edge.
-			myTransform.position = new Vector3 (screenInWorldPointMin.x + r.bounds.extents.x, myTransform.position.y, myTransform.position.z);
+			myTransform.position = new Vector3 (screenInWorldPointMax.x + r.bounds.extents.x, myTransform.position.y, myTransform.position.z);
 		}
     }
 }

@@ -82,6 +82,7 @@ public class EnemyAngryGhost : MonoBehaviour
 		// Velocity bounds are drawn anew each life and at each turn, so the bob height varies.
 		velocityYMin = Random.Range(velocityYRangeMin.x, velocityYRangeMin.y);
 		velocityYMax = Random.Range(velocityYRangeMax.x, velocityYRangeMax.y);
+		screenInWorldPointMin = Camera.main.ScreenToWorldPoint(new Vector3(0f, 0f, 0f));
 		
 		if (freezeByColl.frozen)
 		{
@@ -117,7 +118,7 @@ public class EnemyAngryGhost : MonoBehaviour
 			}
 			
 			// Only the top corner is refreshed before the clamp. screenInWorldPointMin comes from
-			// the previous step, so the first step clamps against a zero vector.
+			// the previous step, or from OnEnable on the first step.
 			screenInWorldPointMax = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f));
 			
 			if (rb.position.x < screenInWorldPointMax.x)

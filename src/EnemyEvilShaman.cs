@@ -366,8 +366,7 @@ public class EnemyEvilShaman : MonoBehaviour
 
     /// <summary>
     /// Kill stats are counted before the pooled effect is fetched. If the pool returns no effect,
-    /// the method returns early with the enemy still alive, so stats can be counted again on a
-    /// later hit.
+    /// the shaman still dies, only without the effect.
     /// </summary>
     public void Destroy(bool destroyedByGlobalShockwave)
     {
@@ -403,12 +402,11 @@ public class EnemyEvilShaman : MonoBehaviour
             }
         }
         GameObject effect = ObjectPoolerScript.current.GetPooledObject(29);
-        if (effect == null)
+        if (effect != null)
         {
-            return;
+            effect.transform.position = myTransform.position;
+            effect.SetActive(true);
         }
-        effect.transform.position = myTransform.position;
-        effect.SetActive(true);
         isDestroyed = true;
         circleColl.enabled = false;
         capsuleColl.enabled = false;
@@ -600,6 +598,10 @@ public class EnemyEvilShaman : MonoBehaviour
                     {
                         groundsForMine.Add(primT);
                         count++;
+                        if (count == minesCount)
+                        {
+                            break;
+                        }
                         continue;
                     }
                 }

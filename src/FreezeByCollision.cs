@@ -108,8 +108,11 @@ public class FreezeByCollision : MonoBehaviour {
         ice.SetActive(false);
         gameObject.SetActive(false);
 
-        // Unlike the freeze path, the pool result is not null-checked here.
+        // No explosion available: the object shatters without one, as the freeze path allows.
         GameObject explosion = ObjectPoolerScript.current.GetPooledObject(ObjectPoolerInventory.FrozenExplosion);
+        if (explosion == null) {
+            return;
+        }
         explosion.transform.position = transform.position;
         explosion.SetActive(true);
     }

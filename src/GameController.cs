@@ -2055,7 +2055,8 @@ public class GameController : MonoBehaviour
 
     IEnumerator NotificationTimer()
     {
-        AdsController.instance.HideInGameBanner();
+        if (AdsController.instance != null)
+            AdsController.instance.HideInGameBanner();
         notificationTimerIsRunning = true;
         yield return new WaitUntil(() => Time.time > notificationTime);
 
@@ -2066,7 +2067,7 @@ public class GameController : MonoBehaviour
         // showing, and no reward panel is open.
         if(deathPanelContainerSizeY != 0 || showGameOverMenu == true)
         {
-            if (productRewardPanel.gameObject.activeInHierarchy == false)
+            if (productRewardPanel.gameObject.activeInHierarchy == false && AdsController.instance != null)
             {
                 AdsController.instance.ShowInGameBanner();
             }

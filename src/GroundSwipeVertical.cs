@@ -64,9 +64,9 @@ public class GroundSwipeVertical : MonoBehaviour
         }
         else if (rb.velocity.y != 0) //Move it until Y velocity is 0.
         {
-            // Braking applies the opposite acceleration; a float velocity may skip past exactly 0
-            // and keep going the other way, so the idle branch is only reached on an exact zero.
-            rb.velocity = new Vector2(0f, rb.velocity.y + speedY * facingY * -1);
+            // Braking applies the opposite acceleration and stops at exactly 0, which a float sum
+            // may step past.
+            rb.velocity = new Vector2(0f, Mathf.MoveTowards(rb.velocity.y, 0f, speedY));
         }
         else //When Y velocity is 0, object is useable for swiping vertically again.
         {

@@ -179,6 +179,7 @@ public class PlayerAppearance : MonoBehaviour {
 		// Armor ID 6, the samurai armor, hides the horn and headbands and adds four limb pieces.
 		// It uses sprites 2 to 5 of armorSamurai, so that array needs at least six entries.
 		if (SaveManager.Instance.state.activeArmor != 6) {
+			otherArmorRends = null;
 			transform.Find ("Doe").Find ("Head Bone").Find("Horn").gameObject.SetActive (true);
 			transform.Find ("Doe").Find ("Head Bone").Find("Headband1").gameObject.SetActive (true);
 			transform.Find ("Doe").Find ("Head Bone").Find("Headband2").gameObject.SetActive (true);
@@ -192,9 +193,7 @@ public class PlayerAppearance : MonoBehaviour {
 			Transform leftLegBone = transform.Find ("Doe").Find ("Left Leg Bone");
 			Transform rightLegBone = transform.Find ("Doe").Find ("Right Leg Bone");
 
-			// otherArmorRends is rebuilt only for samurai armor. After switching away, it still
-			// points at the destroyed pieces, which SetPlayerAlpha and SetPlayerColor would then
-			// touch.
+			// otherArmorRends holds the samurai pieces only; other armor clears it.
 			otherArmorRends = new SpriteRenderer[4];
 
 			leftHandArmor = Instantiate (otherArmor [0]);

@@ -1038,7 +1038,7 @@ public class PlayerController : MonoBehaviour
                 GameObject effect = ObjectPoolerScript.current.GetPooledObject(62);
                 if (effect == null)
                     return;
-                effect.transform.position = fireballSpawn.position;
+                effect.transform.position = frostboltSpawn.position;
                 effect.SetActive(true);
                 nextShootTime = Time.time + powerUps.frostboltDelay;
                 powerUps.frostboltCount--;
@@ -1424,11 +1424,11 @@ public class PlayerController : MonoBehaviour
     private void SkyControl()
     {
         moon.position = new Vector3(moon.position.x + (-0.1f * Time.deltaTime), moon.position.y, moon.position.z);
-        // The moon wraps from past the left edge to the right edge of the main camera's screen
+        // The moon wraps from past the left edge to the right edge of the parallax camera's screen
         // area, 3 units outside each edge.
         if (moon.position.x < (screenMinParallaxCam.x - 3f))
         {
-            moon.position = new Vector3((screenInWorldPointMax.x + 3f), moon.position.y, moon.position.z);
+            moon.position = new Vector3((screenMaxParallaxCam.x + 3f), moon.position.y, moon.position.z);
         }
 
         for(int i = 0; i < clouds.Length; i++)
@@ -1443,11 +1443,11 @@ public class PlayerController : MonoBehaviour
             clouds[i].position = new Vector3(clouds[i].position.x + (dirX * Time.deltaTime), clouds[i].position.y, clouds[i].position.z);
 
             float maxX2 = cloudsRend[i].bounds.max.x;
-            // A cloud that has fully left the left edge is placed back with its left side on that
-            // edge.
+            // A cloud that has fully left the left edge is placed back with its left side on the
+            // right edge.
             if (maxX2 <= screenMinParallaxCam.x)
             {
-                clouds[i].position = new Vector3(screenMinParallaxCam.x + cloudsRend[i].bounds.extents.x, clouds[i].position.y, clouds[i].position.z);
+                clouds[i].position = new Vector3(screenMaxParallaxCam.x + cloudsRend[i].bounds.extents.x, clouds[i].position.y, clouds[i].position.z);
             }
         }
     }

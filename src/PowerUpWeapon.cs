@@ -72,6 +72,8 @@ public class PowerUpWeapon : MonoBehaviour
 
             yield return wait1;
             rb.velocity = new Vector2(0, jumpPower);
+            // Grounded again only once the next physics step finds it so.
+            onGround = false;
         }
     }
 }

@@ -23,6 +23,6 @@ public class Shake : MonoBehaviour {
             targetRotationZ = targetRotationZ * -1;
         }
 
-        myTransform.rotation = Quaternion.Lerp(myTransform.rotation, Quaternion.Euler(myTransform.rotation.x, myTransform.rotation.y, targetRotationZ), Time.deltaTime * speed);
+        myTransform.rotation = Quaternion.Lerp(myTransform.rotation, Quaternion.Euler(myRotation.eulerAngles.x, myRotation.eulerAngles.y, targetRotationZ), Time.deltaTime * speed);
     }
 }

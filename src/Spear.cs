@@ -25,7 +25,7 @@ public class Spear : MonoBehaviour
 
     void Update() 
     {
-        if (rb.rotation >= -35) rb.MoveRotation(rb.rotation - rotationSpeed * Time.fixedDeltaTime);
+        if (rb.rotation >= -35) rb.MoveRotation(rb.rotation - rotationSpeed * Time.deltaTime);
         // Despite the names, this is the bottom-left corner of the screen in world space.
         var topRightScreenBounds = Camera.main.ScreenToWorldPoint (new Vector3 (0, 0, 0));
         var leftBottomScreenBounds = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, Screen.height, 0));

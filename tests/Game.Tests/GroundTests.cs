@@ -68,6 +68,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void A_swipe_vertical_ground_stood_on_moves_comes_to_rest_and_moves_again_when_stood_on_again()
+		{
+			LoadGame();
+			Vector3 at = new Vector3(player.transform.position.x + 1f, -1f, 0f);
+			GameObject ground = Spawn(17, at);
+			// As the generator does when it places the ground.
+			game.groundGenerator.activeSecGrounds.Add(ground.GetComponent<GroundSwipeVertical>().secGround);
+			player.transform.position = at + new Vector3(-1f, 3f, 0f);
+			Rigidbody2D rb = ground.GetComponent<Rigidbody2D>();
+			Assert.True(RunUntil(() => rb.velocity.y != 0f, 60));
+			Assert.True(RunUntil(() => rb.velocity.y == 0f, 60));
+			Engine.Frames(5);
+			Assert.Equal(0f, rb.velocity.y);
+
+			player.transform.position = ground.transform.position + new Vector3(-1f, 3f, 0f);
+			Assert.True(RunUntil(() => rb.velocity.y != 0f, 60));
+		}
+
+		[Fact]
 		public void MoveObjectsToStart_shifts_a_moving_ground_with_its_bounds()
 		{
 			LoadGame();
