@@ -17,8 +17,8 @@ public class Clouds : MonoBehaviour
 		// The screen edges are cached once, so the parallax camera is assumed not to move.
 		screenInWorldPointMin = parallaxCam.ScreenToWorldPoint(new Vector3(0f, 0f, 0f));
 		screenInWorldPointMax = parallaxCam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f));
-		float sizeY = r.bounds.extents.y;
-		myTransform.position = new Vector3 (myTransform.position.x, screenInWorldPointMax.y + sizeY, myTransform.position.z);
+		float extentY = r.bounds.extents.y;
+		myTransform.position = new Vector3 (myTransform.position.x, screenInWorldPointMax.y + extentY, myTransform.position.z);
 	}
 
     void Update()

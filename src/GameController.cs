@@ -381,8 +381,8 @@ public class GameController : MonoBehaviour
             // Notification 2 is shifted by how far notification 1 has slid down. At the same time,
             // with notification 1 at y 0 and notification 2 aiming at 0, that puts notification 2
             // at -100, just under the first.
-            float notification1_y = 100 - powerUpNotification1.anchoredPosition.y;
-            powerUpNotification2.anchoredPosition = Vector2.Lerp(powerUpNotification2.anchoredPosition, new Vector2(powerUpNotification2.anchoredPosition.x, powerUpNotification2PosY - notification1_y), 0.1f);
+            float notification1Offset = 100 - powerUpNotification1.anchoredPosition.y;
+            powerUpNotification2.anchoredPosition = Vector2.Lerp(powerUpNotification2.anchoredPosition, new Vector2(powerUpNotification2.anchoredPosition.x, powerUpNotification2PosY - notification1Offset), 0.1f);
             if (Vector2.Distance(powerUpNotification2.anchoredPosition, new Vector2(0, 200)) < 1 && powerUpNotification2PosY == 200)
             {
                 powerUpNotification2.gameObject.SetActive(false);
@@ -675,9 +675,9 @@ public class GameController : MonoBehaviour
     {
         // The threshold is an absolute distance. It is fixed when the coroutine starts and moved
         // on after each spawn.
-        int hazardFlighModeLimit = player.totalDistance + (int)Random.Range(hazardFlightModeLimitRange.x, hazardFlightModeLimitRange.y);
+        int hazardFlightModeLimit = player.totalDistance + (int)Random.Range(hazardFlightModeLimitRange.x, hazardFlightModeLimitRange.y);
        
-        WaitUntil yieldLimit = new WaitUntil(() => player.totalDistance > hazardFlighModeLimit);
+        WaitUntil yieldLimit = new WaitUntil(() => player.totalDistance > hazardFlightModeLimit);
         while (player.powerUps.dragonIsActive == true || player.powerUps.lightningBirdIsActive == true)
         {
             yield return yieldLimit;
@@ -692,15 +692,15 @@ public class GameController : MonoBehaviour
             {
                 // Places the hazard with its left edge near the ground's x by adding the
                 // half-width of the renderer.
-                float firstGroundOutOfScreen_x = firstGroundOutOfScreen.position.x + hazardFlightModeRend.bounds.extents.x;
+                float hazardX = firstGroundOutOfScreen.position.x + hazardFlightModeRend.bounds.extents.x;
  
                 GameObject newObj = ObjectPoolerScript.current.GetPooledObject(66); //HazardFlightMode
-                newObj.transform.position = new Vector2(firstGroundOutOfScreen_x, 0);
+                newObj.transform.position = new Vector2(hazardX, 0);
                 newObj.SetActive(true);
 
                 // Marks the ground as used, so ordinary enemies and the next hazard skip it.
                 lastGroundWithEnemy = firstGroundOutOfScreen.gameObject;
-                hazardFlighModeLimit = player.totalDistance + (int)Random.Range(hazardFlightModeLimitRange.x, hazardFlightModeLimitRange.y);
+                hazardFlightModeLimit = player.totalDistance + (int)Random.Range(hazardFlightModeLimitRange.x, hazardFlightModeLimitRange.y);
             }
             else
             {
@@ -910,8 +910,8 @@ public class GameController : MonoBehaviour
         Transform primGroundOutOfScreen = null;
         Transform secGroundOutOfScreen = null;
 
-        bool primGround = false;
-        bool secGround = false;
+        bool primGroundFound = false;
+        bool secGroundFound = false;
 
         if (groundGenerator.activePrimGrounds.Count > 0)
         {
@@ -932,33 +932,33 @@ public class GameController : MonoBehaviour
 
             if (primGroundOutOfScreen.position.x - 1 > screenInWorldPointMax.x)
             {
-                primGround = true;
+                primGroundFound = true;
             }
         }
 
         if (groundGenerator.activeSecGrounds.Count > 0)
         {
             secGroundOutOfScreen = groundGenerator.activeSecGrounds[0].GetGround();
-            foreach (SecGroundData group in groundGenerator.activeSecGrounds)
+            foreach (SecGroundData secGroundData in groundGenerator.activeSecGrounds)
             {
-                if (group.GetGround().position.x - 1 > screenInWorldPointMax.x)
+                if (secGroundData.GetGround().position.x - 1 > screenInWorldPointMax.x)
                 {
-                    if (group.GetGround().position.x < secGroundOutOfScreen.position.x || secGroundOutOfScreen.position.x - 1 <= screenInWorldPointMax.x)
+                    if (secGroundData.GetGround().position.x < secGroundOutOfScreen.position.x || secGroundOutOfScreen.position.x - 1 <= screenInWorldPointMax.x)
                     {
-                        secGroundOutOfScreen = group.GetGround();
+                        secGroundOutOfScreen = secGroundData.GetGround();
                     }
                 }
             }
 
             if (secGroundOutOfScreen.position.x - 1 > screenInWorldPointMax.x)
             {
-                secGround = true;
+                secGroundFound = true;
             }
         }
 
         // When both kinds qualify, the one closer to the screen edge wins. On a tie, the secondary
         // ground is chosen.
-        if (primGround == true && secGround == true)
+        if (primGroundFound == true && secGroundFound == true)
         {
             if (primGroundOutOfScreen.position.x < secGroundOutOfScreen.position.x)
             {
@@ -971,12 +971,12 @@ public class GameController : MonoBehaviour
                 primGroundsAreActive = false;
             }
         }
-        else if (primGround == true && secGround == false)
+        else if (primGroundFound == true && secGroundFound == false)
         {
             firstGroundOutOfScreen = primGroundOutOfScreen;
             primGroundsAreActive = true;
         }
-        else if(primGround == false && secGround == true)
+        else if(primGroundFound == false && secGroundFound == true)
         {
             firstGroundOutOfScreen = secGroundOutOfScreen;
             primGroundsAreActive = false;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Spinning falling hazard that shows a pooled warning icon at the top of the screen until it
-/// becomes visible, and leaves a danger icon when it falls below the screen unseen.
+/// becomes visible, and explodes when it falls below the screen unseen.
 /// </summary>
 public class HazardBomb : MonoBehaviour
 {
@@ -90,19 +90,19 @@ public class HazardBomb : MonoBehaviour
 
         rb.MoveRotation(rb.rotation + rotationSpeed);
 
-        //If it comes down of the screen without being at the screen, instantiate danger icon.
+        //If it comes down of the screen without being at the screen, instantiate explosion.
         screenInWorldPointMin = Camera.main.ScreenToWorldPoint(new Vector3(0f, 0f, 0));
-        // If no danger icon is available in the pool, the hazard stays active and tries again next
+        // If no explosion is available in the pool, the hazard stays active and tries again next
         // step.
         if (myTransform.position.y < screenInWorldPointMin.y)
         {
-            GameObject bird = ObjectPoolerScript.current.GetPooledObject(26); //danger icon
-            if (bird == null)
+            GameObject explosion = ObjectPoolerScript.current.GetPooledObject(26); //explosion
+            if (explosion == null)
             {
                 return;
             }
-            bird.transform.position = new Vector2(myTransform.position.x, myTransform.position.y);
-            bird.SetActive(true);
+            explosion.transform.position = new Vector2(myTransform.position.x, myTransform.position.y);
+            explosion.SetActive(true);
             gameObject.SetActive(false);
         }
 

@@ -41,13 +41,13 @@ public class HazardDynamite : MonoBehaviour
         // or not it is visible.
         if (other.CompareTag("GlobalShockwave"))
         {
-            GameObject bird = ObjectPoolerScript.current.GetPooledObject(26); //danger icon
-            if (bird == null)
+            GameObject explosion = ObjectPoolerScript.current.GetPooledObject(26); //explosion
+            if (explosion == null)
             {
                 return;
             }
-            bird.transform.position = new Vector2(myTransform.position.x, myTransform.position.y);
-            bird.SetActive(true);
+            explosion.transform.position = new Vector2(myTransform.position.x, myTransform.position.y);
+            explosion.SetActive(true);
 
             gameObject.SetActive(false);
         }

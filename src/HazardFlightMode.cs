@@ -30,25 +30,25 @@ public class HazardFlightMode : MonoBehaviour
 
         float randomSize = Random.Range(0.75f, 1f);
         float yPos;
-        float zRot;
+        float xRot;
 
         if (Random.Range(0, 2) == 1)
         {
             // A 180-degree X rotation flips the sprite for the downward variant placed at the top
             // edge.
-            zRot = 180;
+            xRot = 180;
             yPos = screenInWorldPointMax.y;
             anim.SetTrigger("Down");
         }
         else
         {
-            zRot = 0;
+            xRot = 0;
             yPos = screenInWorldPointMin.y;
             anim.SetTrigger("Up");
         }
 
         myTransform.localScale = new Vector3(randomSize, randomSize, 1f);
-        myTransform.rotation = Quaternion.Euler(zRot, 0f, 0f);
+        myTransform.rotation = Quaternion.Euler(xRot, 0f, 0f);
         myTransform.position = new Vector2(myTransform.position.x, yPos);
     }
 

@@ -71,7 +71,7 @@ public class PlayerController : MonoBehaviour
 
     private int activeWeapon;
     private bool weaponDoubleShoot = false;
-    private int WEAPON_ID;
+    private int weaponPoolId;
     private string weaponAnimTrigger;
     private GameObject mainWeapon, secondaryWeapon;
     private SpriteRenderer mainWeaponSpriteRend;
@@ -675,13 +675,13 @@ public class PlayerController : MonoBehaviour
 
     IEnumerator StartTextFadeOut()
     {
-        CanvasGroup alpha = startText.GetComponent<CanvasGroup>();
-        alpha.alpha = 1f;
+        CanvasGroup canvasGroup = startText.GetComponent<CanvasGroup>();
+        canvasGroup.alpha = 1f;
         startText.gameObject.SetActive(true);
 
-        while (alpha.alpha > 0f)
+        while (canvasGroup.alpha > 0f)
         {
-            alpha.alpha -= 0.025f;
+            canvasGroup.alpha -= 0.025f;
             yield return null;
         }
 
@@ -700,8 +700,8 @@ public class PlayerController : MonoBehaviour
         for (int i = 0; i < clouds.Length; i++)
         {
             cloudsRend[i] = clouds[i].GetComponent<Renderer>();
-            float extentY2 = cloudsRend[i].bounds.extents.y;
-            clouds[i].position = new Vector3(clouds[i].position.x, (screenMaxParallaxCam.y + extentY2), clouds[i].position.z);
+            float cloudExtentY = cloudsRend[i].bounds.extents.y;
+            clouds[i].position = new Vector3(clouds[i].position.x, (screenMaxParallaxCam.y + cloudExtentY), clouds[i].position.z);
         }
 
         skyInitialized = true;
@@ -715,7 +715,7 @@ public class PlayerController : MonoBehaviour
         if (SaveManager.Instance == null)
         {
             ObjectPoolerScript.current.CreateWeapons(12, 3);
-            WEAPON_ID = 12;
+            weaponPoolId = 12;
             weaponAnimTrigger = "Shoot1";
             return;
         }
@@ -739,75 +739,75 @@ public class PlayerController : MonoBehaviour
             default:
             case 0:
                 ObjectPoolerScript.current.CreateWeapons(12, 3 * coefWeapon);
-                WEAPON_ID = 12;
+                weaponPoolId = 12;
                 break;
             case 1:
                 ObjectPoolerScript.current.CreateWeapons(41, 3 * coefWeapon);
-                WEAPON_ID = 41;
+                weaponPoolId = 41;
                 break;
             case 2:
                 ObjectPoolerScript.current.CreateWeapons(42, 3 * coefWeapon);
-                WEAPON_ID = 42;
+                weaponPoolId = 42;
                 break;
             case 3:
                 ObjectPoolerScript.current.CreateWeapons(43, 3 * coefWeapon);
-                WEAPON_ID = 43;
+                weaponPoolId = 43;
                 break;
             case 4:
                 ObjectPoolerScript.current.CreateWeapons(51, 3 * coefWeapon);
-                WEAPON_ID = 51;
+                weaponPoolId = 51;
                 break;
             case 5:
                 ObjectPoolerScript.current.CreateWeapons(49, 3 * coefWeapon);
-                WEAPON_ID = 49;
+                weaponPoolId = 49;
                 break;
             case 6:
                 ObjectPoolerScript.current.CreateWeapons(44, 3 * coefWeapon);
-                WEAPON_ID = 44;
+                weaponPoolId = 44;
                 break;
             case 7:
                 ObjectPoolerScript.current.CreateWeapons(52, 3 * coefWeapon);
-                WEAPON_ID = 52;
+                weaponPoolId = 52;
                 break;
             case 8:
                 // Weapons 8 to 11 keep fewer shots in the pool and animate by swapping the main
                 // weapon's sprite instead of hiding it.
                 ObjectPoolerScript.current.CreateWeapons(45, 2 * coefWeapon);
-                WEAPON_ID = 45;
+                weaponPoolId = 45;
                 weaponAnimTrigger = "Shoot3";
                 mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                 mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                 break;
             case 9:
                 ObjectPoolerScript.current.CreateWeapons(46, 2 * coefWeapon);
-                WEAPON_ID = 46;
+                weaponPoolId = 46;
                 weaponAnimTrigger = "Shoot3";
                 mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                 mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                 break;
             case 10:
                 ObjectPoolerScript.current.CreateWeapons(47, 2 * coefWeapon);
-                WEAPON_ID = 47;
+                weaponPoolId = 47;
                 weaponAnimTrigger = "Shoot3";
                 mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                 mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                 break;
             case 11:
                 ObjectPoolerScript.current.CreateWeapons(50, 2 * coefWeapon);
-                WEAPON_ID = 50;
+                weaponPoolId = 50;
                 weaponAnimTrigger = "Shoot3";
                 mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                 mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                 break;
             case 12:
                 ObjectPoolerScript.current.CreateWeapons(48, 3 * coefWeapon);
-                WEAPON_ID = 48;
+                weaponPoolId = 48;
                 weaponAnimTrigger = "Shoot4";
                 anim.SetBool("Spear", true);
                 break;
             case 13:
                 ObjectPoolerScript.current.CreateWeapons(53, 3 * coefWeapon);
-                WEAPON_ID = 53;
+                weaponPoolId = 53;
                 break;
         }
     }
@@ -980,21 +980,21 @@ public class PlayerController : MonoBehaviour
         {
             if (powerUps.dragonIsActive)
             {
-                GameObject explosion = ObjectPoolerScript.current.GetPooledObject(20);
-                if (explosion == null)
+                GameObject dragonFire = ObjectPoolerScript.current.GetPooledObject(20);
+                if (dragonFire == null)
                     return;
-                explosion.transform.position = dragonFireSpawn.position;
-                explosion.SetActive(true);
+                dragonFire.transform.position = dragonFireSpawn.position;
+                dragonFire.SetActive(true);
                 nextShootTime = Time.time + powerUps.dragonFireDelay;
                 AudioController.instance.PlaySound(14);
             }
             else if (powerUps.lightningBirdIsActive)
             {
-                GameObject explosion = ObjectPoolerScript.current.GetPooledObject(34);
-                if (explosion == null)
+                GameObject lightningBolt = ObjectPoolerScript.current.GetPooledObject(34);
+                if (lightningBolt == null)
                     return;
-                explosion.transform.position = lightningBoltSpawn.position;
-                explosion.SetActive(true);
+                lightningBolt.transform.position = lightningBoltSpawn.position;
+                lightningBolt.SetActive(true);
                 nextShootTime = Time.time + powerUps.lightningBoltDelay;
                 AudioController.instance.PlaySound(15);
             }
@@ -1070,20 +1070,20 @@ public class PlayerController : MonoBehaviour
             }
             else
             {
-                GameObject effect = ObjectPoolerScript.current.GetPooledObject(WEAPON_ID);
-                if (effect == null)
+                GameObject shot = ObjectPoolerScript.current.GetPooledObject(weaponPoolId);
+                if (shot == null)
                     return;
-                effect.transform.position = shootSpawn.position;
-                effect.SetActive(true);
+                shot.transform.position = shootSpawn.position;
+                shot.SetActive(true);
 
                 if (weaponDoubleShoot)
                 {
-                    effect = ObjectPoolerScript.current.GetPooledObject(WEAPON_ID);
-                    if (effect == null)
+                    shot = ObjectPoolerScript.current.GetPooledObject(weaponPoolId);
+                    if (shot == null)
                         return;
                     // The Vector2 offset becomes a Vector3 with z 0.
-                    effect.transform.position = shootSpawn.position + shootSpawnDoubleShootOffset;
-                    effect.SetActive(true);
+                    shot.transform.position = shootSpawn.position + shootSpawnDoubleShootOffset;
+                    shot.SetActive(true);
                 }
 
                 nextShootTime = Time.time + shootDelay;
@@ -1442,10 +1442,10 @@ public class PlayerController : MonoBehaviour
                 dirX = -0.5f;
             clouds[i].position = new Vector3(clouds[i].position.x + (dirX * Time.deltaTime), clouds[i].position.y, clouds[i].position.z);
 
-            float maxX2 = cloudsRend[i].bounds.max.x;
+            float cloudMaxX = cloudsRend[i].bounds.max.x;
             // A cloud that has fully left the left edge is placed back with its left side on the
             // right edge.
-            if (maxX2 <= screenMinParallaxCam.x)
+            if (cloudMaxX <= screenMinParallaxCam.x)
             {
                 clouds[i].position = new Vector3(screenMaxParallaxCam.x + cloudsRend[i].bounds.extents.x, clouds[i].position.y, clouds[i].position.z);
             }

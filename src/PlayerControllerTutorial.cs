@@ -63,7 +63,7 @@ public class PlayerControllerTutorial : MonoBehaviour
    private int activeWeapon;
    private bool weaponDoubleShoot;
 
-   private int WEAPON_ID;
+   private int weaponPoolId;
    private string weaponAnimTrigger;
 
    private GameObject mainWeapon;
@@ -239,14 +239,14 @@ public class PlayerControllerTutorial : MonoBehaviour
       {
          // With no save, weapon 12 is used with a pool of 3 and a single shot.
          ObjectPoolerScript.current.CreateWeapons(12, 3);
-         WEAPON_ID = 12;
+         weaponPoolId = 12;
          weaponAnimTrigger = "Shoot1";
       }
       else
       {
          // A double shot fires two projectiles per shot, so each pool is doubled. For example, a
          // ranged weapon gets 3 × 2 = 6.
-         int amount = 1;
+         int coefWeapon = 1;
 
          activeWeapon = SaveManager.Instance.state.activeWeapon;
 
@@ -254,7 +254,7 @@ public class PlayerControllerTutorial : MonoBehaviour
          // weapon number.
          if (SaveManager.Instance.state.activeWeaponsDoubleShoot[activeWeapon] == 1)
          {
-            amount = 2;
+            coefWeapon = 2;
             weaponDoubleShoot = true;
             weaponAnimTrigger = "Shoot2";
          }
@@ -269,67 +269,67 @@ public class PlayerControllerTutorial : MonoBehaviour
             // Any unlisted weapon number falls back to weapon 12, but activeWeapon keeps its
             // value. That matters for the switches in SetShootSpawn and the ShootingAnim methods.
             default:
-               ObjectPoolerScript.current.CreateWeapons(12, 3 * amount);
-               WEAPON_ID = 12;
+               ObjectPoolerScript.current.CreateWeapons(12, 3 * coefWeapon);
+               weaponPoolId = 12;
                break;
             case 1:
-               ObjectPoolerScript.current.CreateWeapons(41, 3 * amount);
-               WEAPON_ID = 41;
+               ObjectPoolerScript.current.CreateWeapons(41, 3 * coefWeapon);
+               weaponPoolId = 41;
                break;
             case 2:
-               ObjectPoolerScript.current.CreateWeapons(42, 3 * amount);
-               WEAPON_ID = 42;
+               ObjectPoolerScript.current.CreateWeapons(42, 3 * coefWeapon);
+               weaponPoolId = 42;
                break;
             case 3:
-               ObjectPoolerScript.current.CreateWeapons(43, 3 * amount);
-               WEAPON_ID = 43;
+               ObjectPoolerScript.current.CreateWeapons(43, 3 * coefWeapon);
+               weaponPoolId = 43;
                break;
             case 4:
-               ObjectPoolerScript.current.CreateWeapons(51, 3 * amount);
-               WEAPON_ID = 51;
+               ObjectPoolerScript.current.CreateWeapons(51, 3 * coefWeapon);
+               weaponPoolId = 51;
                break;
             case 5:
-               ObjectPoolerScript.current.CreateWeapons(49, 3 * amount);
-               WEAPON_ID = 49;
+               ObjectPoolerScript.current.CreateWeapons(49, 3 * coefWeapon);
+               weaponPoolId = 49;
                break;
             case 6:
-               ObjectPoolerScript.current.CreateWeapons(44, 3 * amount);
-               WEAPON_ID = 44;
+               ObjectPoolerScript.current.CreateWeapons(44, 3 * coefWeapon);
+               weaponPoolId = 44;
                break;
             case 7:
-               ObjectPoolerScript.current.CreateWeapons(52, 3 * amount);
-               WEAPON_ID = 52;
+               ObjectPoolerScript.current.CreateWeapons(52, 3 * coefWeapon);
+               weaponPoolId = 52;
                break;
 
             case 8:
                // Weapons 8–11 pool 2 per shot instead of 3, use the Shoot3 trigger, and swap
                // sprites on the held weapon instead of hiding it.
-               ObjectPoolerScript.current.CreateWeapons(45, 2 * amount);
-               WEAPON_ID = 45;
+               ObjectPoolerScript.current.CreateWeapons(45, 2 * coefWeapon);
+               weaponPoolId = 45;
 
                weaponAnimTrigger = "Shoot3";
                mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                break;
             case 9:
-               ObjectPoolerScript.current.CreateWeapons(46, 2 * amount);
-               WEAPON_ID = 46;
+               ObjectPoolerScript.current.CreateWeapons(46, 2 * coefWeapon);
+               weaponPoolId = 46;
 
                weaponAnimTrigger = "Shoot3";
                mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                break;
             case 10:
-               ObjectPoolerScript.current.CreateWeapons(47, 2 * amount);
-               WEAPON_ID = 47;
+               ObjectPoolerScript.current.CreateWeapons(47, 2 * coefWeapon);
+               weaponPoolId = 47;
 
                weaponAnimTrigger = "Shoot3";
                mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                break;
             case 11:
-               ObjectPoolerScript.current.CreateWeapons(50, 2 * amount);
-               WEAPON_ID = 50;
+               ObjectPoolerScript.current.CreateWeapons(50, 2 * coefWeapon);
+               weaponPoolId = 50;
 
                weaponAnimTrigger = "Shoot3";
                mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
@@ -337,8 +337,8 @@ public class PlayerControllerTutorial : MonoBehaviour
                break;
 
             case 12:
-               ObjectPoolerScript.current.CreateWeapons(48, 3 * amount);
-               WEAPON_ID = 48;
+               ObjectPoolerScript.current.CreateWeapons(48, 3 * coefWeapon);
+               weaponPoolId = 48;
 
                weaponAnimTrigger = "Shoot4";
                // The Spear bool is set here, but anim is assigned in Start. This works only
@@ -347,8 +347,8 @@ public class PlayerControllerTutorial : MonoBehaviour
                break;
 
             case 13:
-               ObjectPoolerScript.current.CreateWeapons(53, 3 * amount);
-               WEAPON_ID = 53;
+               ObjectPoolerScript.current.CreateWeapons(53, 3 * coefWeapon);
+               weaponPoolId = 53;
                break;
          }
       }
@@ -395,7 +395,7 @@ public class PlayerControllerTutorial : MonoBehaviour
          return;
       }
 
-      AccelerometerControll();
+      AccelerometerControl();
 
       if (loadGame == false)
       {
@@ -531,14 +531,14 @@ public class PlayerControllerTutorial : MonoBehaviour
       }
    }
 
-   void KeyboardControll()
+   void KeyboardControl()
    {
       float h = Input.GetAxis("Horizontal");
 
       movement = new Vector2(h * speed, rb.velocity.y);
    }
 
-   void AccelerometerControll()
+   void AccelerometerControl()
    {
       if (calibration == false)
       {
@@ -602,14 +602,14 @@ public class PlayerControllerTutorial : MonoBehaviour
 
    private void JumpFromEnemy(Collider2D other)
    {
-      GameObject spawningEnemy = ObjectPoolerScript.current.GetPooledObject(10);
+      GameObject effect = ObjectPoolerScript.current.GetPooledObject(10);
 
       // If the pool is exhausted, the stomp is ignored entirely: the enemy stays and there is no
       // bounce.
-      if (spawningEnemy == null) return;
+      if (effect == null) return;
 
-      spawningEnemy.transform.position = other.transform.position;
-      spawningEnemy.SetActive(true);
+      effect.transform.position = other.transform.position;
+      effect.SetActive(true);
       other.gameObject.SetActive(false);
 
       rb.velocity = new Vector2(rb.velocity.x, jumpPower);
@@ -630,7 +630,7 @@ public class PlayerControllerTutorial : MonoBehaviour
          if (step4.activeInHierarchy)
          {
             screenOverlay.SetActive(false);
-            step4.gameObject.SetActive(false);
+            step4.SetActive(false);
             step4IsDone = true;
             Time.timeScale = 1f;
          }
@@ -642,7 +642,7 @@ public class PlayerControllerTutorial : MonoBehaviour
             }
          }
 
-         GameObject weapon = ObjectPoolerScript.current.GetPooledObject(WEAPON_ID);
+         GameObject weapon = ObjectPoolerScript.current.GetPooledObject(weaponPoolId);
 
          if (weapon == null) return;
 
@@ -651,7 +651,7 @@ public class PlayerControllerTutorial : MonoBehaviour
 
          if (weaponDoubleShoot)
          {
-            weapon = ObjectPoolerScript.current.GetPooledObject(WEAPON_ID);
+            weapon = ObjectPoolerScript.current.GetPooledObject(weaponPoolId);
 
             // If the second projectile is unavailable, the first has already fired, but the
             // cooldown, animation and sound are skipped.

@@ -26,17 +26,16 @@ public class Spear : MonoBehaviour
     void Update() 
     {
         if (rb.rotation >= -35) rb.MoveRotation(rb.rotation - rotationSpeed * Time.deltaTime);
-        // Despite the names, this is the bottom-left corner of the screen in world space.
-        var topRightScreenBounds = Camera.main.ScreenToWorldPoint (new Vector3 (0, 0, 0));
-        var leftBottomScreenBounds = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, Screen.height, 0));
+        var screenInWorldPointMin = Camera.main.ScreenToWorldPoint (new Vector3 (0, 0, 0));
+        var screenInWorldPointMax = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width, Screen.height, 0));
 
         // Disabled once the left edge has passed the right screen edge.
-        if (myTransform.position.x - extentX > leftBottomScreenBounds.x)
+        if (myTransform.position.x - extentX > screenInWorldPointMax.x)
         {
             gameObject.SetActive(false);
         }
         // Disabled once the top edge has dropped below the bottom screen edge.
-        if (myTransform.position.y + extentY < topRightScreenBounds.y)
+        if (myTransform.position.y + extentY < screenInWorldPointMin.y)
         {
             gameObject.SetActive(false);
         }
