@@ -88,25 +88,25 @@ public class DestroyByParticleCollision : MonoBehaviour
 						switch (objectId) 
 						{
 						case 14:
-							StatsController.instance.DestroyedEnemiesByType (0);
+							StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.Skyrider);
 							break;
 						case 16:
-							StatsController.instance.DestroyedEnemiesByType (1);
+							StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.Katon);
 							break;
 						case 4:
-							StatsController.instance.DestroyedEnemiesByType (2);
+							StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.Kawahige);
 							break;
 						case 28:
-							StatsController.instance.DestroyedEnemiesByType (3);
+							StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.FireSpirit);
 							break;
 						case 3:
-							StatsController.instance.DestroyedEnemiesByType (4);
+							StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.BoarWarrior);
 							break;
 						case 2:
-							StatsController.instance.DestroyedEnemiesByType (5);
+							StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.DarkHound);
 							break;
 						case 1:
-							StatsController.instance.DestroyedEnemiesByType (6);
+							StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.FireNinja);
 							break;
 						}
 

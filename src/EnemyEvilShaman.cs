@@ -213,7 +213,7 @@ public class EnemyEvilShaman : MonoBehaviour
         }
         // The vertical range is 75% of the visible half-height, for example -3.75 to 3.75 when the
         // camera shows -5 to 5. This assumes the camera is centred on y = 0.
-        rb.position = new Vector2(rb.position.x, Mathf.Clamp(rb.position.y, screenInWorldPointMin.y * 0.75f, screenInWorldPointMax.y * 0.75f));
+        rb.position = new Vector2(rb.position.x, Mathf.Clamp(rb.position.y, screenInWorldPointMin.y * SCREEN_MIN_Y, screenInWorldPointMax.y * SCREEN_MAX_Y));
         screenInWorldPointMin = Camera.main.ScreenToWorldPoint(new Vector3(0f, 0f, 0f));
         if (myTransform.position.x < screenInWorldPointMin.x)
         {
@@ -382,7 +382,7 @@ public class EnemyEvilShaman : MonoBehaviour
             {
                 StatsController.instance.brokenDefense++;
             }
-            StatsController.instance.DestroyedEnemiesByType(3);
+            StatsController.instance.DestroyedEnemiesByType(EnemiesDestroyed.FireSpirit);
             if (SaveManager.Instance != null)
             {
                 // Weapon ids 8 to 11 count as bow and 13 as sword; other ids add no

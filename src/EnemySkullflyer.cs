@@ -95,7 +95,7 @@ public class EnemySkullflyer : MonoBehaviour
         rb.velocity = new Vector2(-speed, newManeuver);
         // The vertical range is 90% of the visible half-height, for example ±4.5 when the camera
         // shows ±5.
-        rb.position = new Vector2(rb.position.x, Mathf.Clamp(rb.position.y, screenInWorldPointMin.y * 0.9f, screenInWorldPointMax.y * 0.9f));
+        rb.position = new Vector2(rb.position.x, Mathf.Clamp(rb.position.y, screenInWorldPointMin.y * SCREEN_MIN_Y, screenInWorldPointMax.y * SCREEN_MAX_Y));
         screenInWorldPointMin = Camera.main.ScreenToWorldPoint(new Vector3(0f, 0f, 0f));
         if (myTransform.position.x < screenInWorldPointMin.x)
         {

@@ -38,7 +38,7 @@ public class GroundGeneratorTutorial : MonoBehaviour
 
         do
         {
-            ground = Instantiate(groundPrefab) as GameObject;
+            ground = Instantiate(groundPrefab);
 
             // Clamp keeps y at -2 unless the screen bottom is higher than -2, then uses that
             // bottom.

@@ -35,7 +35,7 @@ public class GroundTimer : MonoBehaviour
         groundPartsRb = new Rigidbody2D[8];
         for (int i = 0; i < myTransform.childCount; i++)
         {
-            groundPartsTransform[i] = myTransform.GetChild(i).transform;
+            groundPartsTransform[i] = myTransform.GetChild(i);
             // Local start positions are stored so OnDisable can rebuild the platform for reuse
             // from the pool.
             groundPartsPos[i] = groundPartsTransform[i].localPosition;

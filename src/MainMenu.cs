@@ -395,7 +395,7 @@ public class MainMenu : MonoBehaviour {
 
         if (Input.GetKeyDown(KeyCode.Escape) && !productRewardPanel.gameObject.activeInHierarchy) {
             if (dialogPanel.gameObject.activeInHierarchy && dialogPanelPosY != 800) {
-                if (dialogAdLoading.gameObject.activeInHierarchy) {
+                if (dialogAdLoading.activeInHierarchy) {
                     CancelAdLoading();
                 }
                 HideDialogPanel();
@@ -1432,8 +1432,8 @@ public class MainMenu : MonoBehaviour {
 
         if (www.error != null) {
             onlineRankingMainText.text = "NO INTERNET CONNECTION";
-            for (int i = 1; i < statsPanels[1].childCount; i++) {
-                statsPanels[1].GetChild(i).gameObject.SetActive(false);
+            for (int i = 1; i < statsPanels[ONLINE_RANKING_INDEX].childCount; i++) {
+                statsPanels[ONLINE_RANKING_INDEX].GetChild(i).gameObject.SetActive(false);
             }
         } else {
             onlineRankingMainText.gameObject.SetActive(false);
@@ -1447,7 +1447,7 @@ public class MainMenu : MonoBehaviour {
         int dataIndex = 0;
         for (int i = 1; i < 104; i++) {
             if (i == 1 || i == 3) {
-                statsPanels[1].GetChild(i).gameObject.SetActive(true);
+                statsPanels[ONLINE_RANKING_INDEX].GetChild(i).gameObject.SetActive(true);
             } else if (dataIndex < jsonData["result_data"].Count) {
                 if (dataIndex == 0) {
                     int myPosition = 0;
@@ -1488,7 +1488,7 @@ public class MainMenu : MonoBehaviour {
                 }
                 dataIndex++;
             } else {
-                statsPanels[1].GetChild(i).gameObject.SetActive(false);
+                statsPanels[ONLINE_RANKING_INDEX].GetChild(i).gameObject.SetActive(false);
             }
         }
     }
@@ -1512,7 +1512,7 @@ public class MainMenu : MonoBehaviour {
     void InsertAchievementsData() {
         for (int i = 0; i < SaveManager.Instance.state.achievementDataArray.Length; i++) {
             int index = achievements[i];
-            Transform child = statsPanels[2].GetChild(i);
+            Transform child = statsPanels[ACHIEVEMENTS_INDEX].GetChild(i);
             if (SaveManager.Instance.state.achievementDataArray[index].done) {
                 switch (SaveManager.Instance.state.achievementDataArray[index].trophy) {
                     case 1:

@@ -340,7 +340,6 @@ public class PlayerAppearance : MonoBehaviour {
 	//---------------------------------------------------------------------------------------------
 	public void SetPlayerColor(Color newColor) {
 		for (int i = 0; i < activeSkin.Length; i++) {
-			Color alphaColor = activeSkin[i].color;
 			// Only RGB is replaced and each renderer's current alpha is kept, so a fade in
 			// progress survives a tint. newColor is a value copy, so the caller's color is not
 			// changed.
@@ -349,14 +348,12 @@ public class PlayerAppearance : MonoBehaviour {
 		}
 
 		for (int i = 0; i < activeArmor.Length; i++) {
-			Color alphaColor = activeArmor[i].color;
 			newColor.a = activeArmor [i].color.a;
 			activeArmor [i].color = newColor;
 		}
 
 		if (otherArmorRends != null) {
 			for (int i = 0; i < otherArmorRends.Length; i++) {
-				Color alphaColor = otherArmorRends [i].color;
 				newColor.a = otherArmorRends [i].color.a;
 				otherArmorRends [i].color = newColor;
 			}
@@ -364,7 +361,6 @@ public class PlayerAppearance : MonoBehaviour {
 
 		if (weaponRends != null) {
 			for (int i = 0; i < weaponRends.Length; i++) {
-				Color alphaColor = weaponRends [i].color;
 				newColor.a = weaponRends [i].color.a;
 				weaponRends [i].color = newColor;
 			}

@@ -20,7 +20,7 @@ public class Settings : MonoBehaviour {
 		sounds.isOn = SaveManager.Instance.state.sounds;
 		music.isOn = SaveManager.Instance.state.music;
 		sensitivityValue.text = SaveManager.Instance.state.accelerometerSettings.sensitivity.ToString ();
-		sensitivitySlider.value = (float)SaveManager.Instance.state.accelerometerSettings.sensitivity;
+		sensitivitySlider.value = SaveManager.Instance.state.accelerometerSettings.sensitivity;
 
 		playerNameInput.text = SaveManager.Instance.state.userName;
 
