@@ -389,13 +389,13 @@ public class EnemyEvilShaman : MonoBehaviour
                 // weapon-specific stat.
                 switch (SaveManager.Instance.state.activeWeapon)
                 {
-                    case 8:
-                    case 9:
-                    case 10:
-                    case 11:
+                    case PlayerItems.WOODEN_BOW_ID:
+                    case PlayerItems.LONGBOW_ID:
+                    case PlayerItems.STEEL_BOW_ID:
+                    case PlayerItems.CROSSBOW_ID:
                         StatsController.instance.enemiesKilledByBow++;
                         break;
-                    case 13:
+                    case PlayerItems.KATANA_ID:
                         StatsController.instance.enemiesKilledBySword++;
                         break;
                 }

@@ -96,29 +96,29 @@ public class PlayerAppearance : MonoBehaviour {
 		// sprite i. Unknown skin IDs fall back to red.
 		for (int i = 0; i < activeSkin.Length; i++) {
 			switch (SaveManager.Instance.state.activeSkin) {
-			case 0:
+			case PlayerItems.RED_SKIN_ID:
 			default:
 				activeSkin[i].sprite = skinRed[i];
 				break;
-			case 1:
+			case PlayerItems.BLACK_SKIN_ID:
 				activeSkin[i].sprite = skinBlack[i];
 				break;
-			case 2:
+			case PlayerItems.WHITE_SKIN_ID:
 				activeSkin[i].sprite = skinWhite[i];
 				break;
-			case 3:
+			case PlayerItems.BLUE_SKIN_ID:
 				activeSkin[i].sprite = skinBlue[i];
 				break;
-			case 4:
+			case PlayerItems.GREEN_SKIN_ID:
 				activeSkin[i].sprite = skinGreen[i];
 				break;
-			case 5:
+			case PlayerItems.ORANGE_SKIN_ID:
 				activeSkin[i].sprite = skinOrange[i];
 				break;
-			case 6:
+			case PlayerItems.PURPLE_SKIN_ID:
 				activeSkin[i].sprite = skinPurple[i];
 				break;
-			case 7:
+			case PlayerItems.YELLOW_SKIN_ID:
 				activeSkin[i].sprite = skinYellow[i];
 				break;
 			}
@@ -151,26 +151,26 @@ public class PlayerAppearance : MonoBehaviour {
 
 		for (int i = 0; i < activeArmor.Length; i++) {
 			switch (SaveManager.Instance.state.activeArmor) {
-			case 0:
+			case PlayerItems.NINJA_BLACK_ARMOR_ID:
 			default:
 				activeArmor[i].sprite = armorNinjaBlack[i];
 				break;
-			case 1:
+			case PlayerItems.NINJA_RED_ARMOR_ID:
 				activeArmor[i].sprite = armorNinjaRed[i];
 				break;
-			case 2:
+			case PlayerItems.NINJA_CYAN_ARMOR_ID:
 				activeArmor[i].sprite = armorNinjaCyan[i];
 				break;
-			case 3:
+			case PlayerItems.NINJA_STEEL_BLUE_ARMOR_ID:
 				activeArmor[i].sprite = armorNinjaSteelBlue[i];
 				break;
-			case 4:
+			case PlayerItems.NINJA_GREY_ARMOR_ID:
 				activeArmor[i].sprite = armorNinjaGrey[i];
 				break;
-			case 5:
+			case PlayerItems.NINJA_WHITE_ARMOR_ID:
 				activeArmor[i].sprite = armorNinjaWhite[i];
 				break;
-			case 6:
+			case PlayerItems.SAMURAI_ARMOR_ID:
 				activeArmor[i].sprite = armorSamurai[i];
 				break;
 			}
@@ -178,7 +178,7 @@ public class PlayerAppearance : MonoBehaviour {
 
 		// Armor ID 6, the samurai armor, hides the horn and headbands and adds four limb pieces.
 		// It uses sprites 2 to 5 of armorSamurai, so that array needs at least six entries.
-		if (SaveManager.Instance.state.activeArmor != 6) {
+		if (SaveManager.Instance.state.activeArmor != PlayerItems.SAMURAI_ARMOR_ID) {
 			otherArmorRends = null;
 			transform.Find ("Doe").Find ("Head Bone").Find("Horn").gameObject.SetActive (true);
 			transform.Find ("Doe").Find ("Head Bone").Find("Headband1").gameObject.SetActive (true);
@@ -251,16 +251,16 @@ public class PlayerAppearance : MonoBehaviour {
 		int weaponIndex = SaveManager.Instance.state.activeWeapon;
 
 		switch (weaponIndex) {
-		case 0:
-		case 1:
-		case 2:
-		case 3:
-		case 4:
-		case 5:
-		case 6:
-		case 7:
-		case 12:
-		case 13:
+		case PlayerItems.SHURIKEN_ID:
+		case PlayerItems.KUNAI_ID:
+		case PlayerItems.SANBAN_SHAKEN_ID:
+		case PlayerItems.CYCLONE_SHURIKEN_ID:
+		case PlayerItems.HATCHET_ID:
+		case PlayerItems.BATTLE_AXE_ID:
+		case PlayerItems.SAI_ID:
+		case PlayerItems.KAMA_ID:
+		case PlayerItems.SPEAR_ID:
+		case PlayerItems.KATANA_ID:
 		default:
 			// availableWeapons stores two prefabs per weapon ID: the main weapon at 2*id and its
 			// pair at 2*id+1. For example, id 12 uses slots 24 and 25.
@@ -269,7 +269,7 @@ public class PlayerAppearance : MonoBehaviour {
 
 			if (SaveManager.Instance.state.activeWeaponsDoubleShoot [weaponIndex] == 1) {
 				secondaryWeapon = Instantiate (availableWeapons [weaponIndex * 2 + 1]);
-				if (weaponIndex != 12) {
+				if (weaponIndex != PlayerItems.SPEAR_ID) {
 					secondaryWeapon.transform.SetParent (leftHandBone.transform, false);
 				} else {
 					secondaryWeapon.transform.SetParent (rightHandBone.transform, false);
@@ -279,25 +279,25 @@ public class PlayerAppearance : MonoBehaviour {
 				weaponRends = new SpriteRenderer[1] { mainWeapon.GetComponent<SpriteRenderer> () };
 			}
 			break;
-		case 8:
-		case 9:
+		case PlayerItems.WOODEN_BOW_ID:
+		case PlayerItems.LONGBOW_ID:
 		// IDs 8 to 11 are bows. The bow is held in the left hand and slot 2*id+1 holds a quiver on
 		// the spine rather than a second weapon. Double shot is not checked for these.
-		case 10:
-		case 11:
+		case PlayerItems.STEEL_BOW_ID:
+		case PlayerItems.CROSSBOW_ID:
 			mainWeapon = Instantiate (availableWeapons [weaponIndex * 2]);
 			mainWeapon.transform.SetParent (leftHandBone.transform, false);
 
 			quiver = Instantiate (availableWeapons [weaponIndex * 2 + 1]);
 			quiver.transform.SetParent (spineBone.transform, false);
 
-			if (weaponIndex == 8) {
+			if (weaponIndex == PlayerItems.WOODEN_BOW_ID) {
 				mainWeaponShootingSprites = woodenBowSprites;
-			} else if (weaponIndex == 9) {
+			} else if (weaponIndex == PlayerItems.LONGBOW_ID) {
 				mainWeaponShootingSprites = longbowSprites;
-			} else if (weaponIndex == 10) {
+			} else if (weaponIndex == PlayerItems.STEEL_BOW_ID) {
 				mainWeaponShootingSprites = steelBowSprites;
-			} else if (weaponIndex == 11) {
+			} else if (weaponIndex == PlayerItems.CROSSBOW_ID) {
 				mainWeaponShootingSprites = crossbowSprites;
 			}
 
@@ -385,29 +385,29 @@ public class PlayerAppearance : MonoBehaviour {
 		ParticleSystem.MainModule main = ps.main;
 
 		switch (skinIndex) {
-		case 0:
+		case PlayerItems.RED_SKIN_ID:
 		default:
 			main.startColor = playerExplosionColors [0];
 			break;
-		case 1:
+		case PlayerItems.BLACK_SKIN_ID:
 			main.startColor = playerExplosionColors [1];
 			break;
-		case 2:
+		case PlayerItems.WHITE_SKIN_ID:
 			main.startColor = playerExplosionColors [2];
 			break;
-		case 3:
+		case PlayerItems.BLUE_SKIN_ID:
 			main.startColor = playerExplosionColors [3];
 			break;
-		case 4:
+		case PlayerItems.GREEN_SKIN_ID:
 			main.startColor = playerExplosionColors [4];
 			break;
-		case 5:
+		case PlayerItems.ORANGE_SKIN_ID:
 			main.startColor = playerExplosionColors [5];
 			break;
-		case 6:
+		case PlayerItems.PURPLE_SKIN_ID:
 			main.startColor = playerExplosionColors [6];
 			break;
-		case 7:
+		case PlayerItems.YELLOW_SKIN_ID:
 			main.startColor = playerExplosionColors [7];
 			break;
 		}

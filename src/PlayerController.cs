@@ -111,7 +111,7 @@ public class PlayerController : MonoBehaviour
         StartCoroutine(LoadingWait());
 
         // Armor 6 gives one extra life, which the first lethal hit uses up in DisableExtraLife.
-        if (SaveManager.Instance != null && SaveManager.Instance.state.activeArmor == 6)
+        if (SaveManager.Instance != null && SaveManager.Instance.state.activeArmor == PlayerItems.SAMURAI_ARMOR_ID)
         {
             extraLife = true;
             gameController.UpdateArmorExtraLifeUI(true);
@@ -737,39 +737,39 @@ public class PlayerController : MonoBehaviour
         {
             // An unknown weapon index falls back to weapon 0.
             default:
-            case 0:
+            case PlayerItems.SHURIKEN_ID:
                 ObjectPoolerScript.current.CreateWeapons(12, 3 * coefWeapon);
                 weaponPoolId = 12;
                 break;
-            case 1:
+            case PlayerItems.KUNAI_ID:
                 ObjectPoolerScript.current.CreateWeapons(41, 3 * coefWeapon);
                 weaponPoolId = 41;
                 break;
-            case 2:
+            case PlayerItems.SANBAN_SHAKEN_ID:
                 ObjectPoolerScript.current.CreateWeapons(42, 3 * coefWeapon);
                 weaponPoolId = 42;
                 break;
-            case 3:
+            case PlayerItems.CYCLONE_SHURIKEN_ID:
                 ObjectPoolerScript.current.CreateWeapons(43, 3 * coefWeapon);
                 weaponPoolId = 43;
                 break;
-            case 4:
+            case PlayerItems.HATCHET_ID:
                 ObjectPoolerScript.current.CreateWeapons(51, 3 * coefWeapon);
                 weaponPoolId = 51;
                 break;
-            case 5:
+            case PlayerItems.BATTLE_AXE_ID:
                 ObjectPoolerScript.current.CreateWeapons(49, 3 * coefWeapon);
                 weaponPoolId = 49;
                 break;
-            case 6:
+            case PlayerItems.SAI_ID:
                 ObjectPoolerScript.current.CreateWeapons(44, 3 * coefWeapon);
                 weaponPoolId = 44;
                 break;
-            case 7:
+            case PlayerItems.KAMA_ID:
                 ObjectPoolerScript.current.CreateWeapons(52, 3 * coefWeapon);
                 weaponPoolId = 52;
                 break;
-            case 8:
+            case PlayerItems.WOODEN_BOW_ID:
                 // Weapons 8 to 11 keep fewer shots in the pool and animate by swapping the main
                 // weapon's sprite instead of hiding it.
                 ObjectPoolerScript.current.CreateWeapons(45, 2 * coefWeapon);
@@ -778,34 +778,34 @@ public class PlayerController : MonoBehaviour
                 mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                 mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                 break;
-            case 9:
+            case PlayerItems.LONGBOW_ID:
                 ObjectPoolerScript.current.CreateWeapons(46, 2 * coefWeapon);
                 weaponPoolId = 46;
                 weaponAnimTrigger = "Shoot3";
                 mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                 mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                 break;
-            case 10:
+            case PlayerItems.STEEL_BOW_ID:
                 ObjectPoolerScript.current.CreateWeapons(47, 2 * coefWeapon);
                 weaponPoolId = 47;
                 weaponAnimTrigger = "Shoot3";
                 mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                 mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                 break;
-            case 11:
+            case PlayerItems.CROSSBOW_ID:
                 ObjectPoolerScript.current.CreateWeapons(50, 2 * coefWeapon);
                 weaponPoolId = 50;
                 weaponAnimTrigger = "Shoot3";
                 mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                 mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                 break;
-            case 12:
+            case PlayerItems.SPEAR_ID:
                 ObjectPoolerScript.current.CreateWeapons(48, 3 * coefWeapon);
                 weaponPoolId = 48;
                 weaponAnimTrigger = "Shoot4";
                 anim.SetBool("Spear", true);
                 break;
-            case 13:
+            case PlayerItems.KATANA_ID:
                 ObjectPoolerScript.current.CreateWeapons(53, 3 * coefWeapon);
                 weaponPoolId = 53;
                 break;
@@ -820,14 +820,14 @@ public class PlayerController : MonoBehaviour
                 shootSpawn = shootSpawnR;
                 if (weaponDoubleShoot) shootSpawnDoubleShootOffset = new Vector2(0.2f, 0.15f);
                 break;
-            case 8:
-            case 9:
-            case 10:
-            case 11:
+            case PlayerItems.WOODEN_BOW_ID:
+            case PlayerItems.LONGBOW_ID:
+            case PlayerItems.STEEL_BOW_ID:
+            case PlayerItems.CROSSBOW_ID:
                 shootSpawn = shootSpawnL;
                 if (weaponDoubleShoot) shootSpawnDoubleShootOffset = new Vector2(0f, 0.2f);
                 break;
-            case 12:
+            case PlayerItems.SPEAR_ID:
                 shootSpawn = shootSpawnR;
                 if (weaponDoubleShoot) shootSpawnDoubleShootOffset = new Vector2(0f, 0.2f);
                 break;
@@ -1098,29 +1098,29 @@ public class PlayerController : MonoBehaviour
         switch (activeWeapon)
         {
             default:
-            case 0:
-            case 1:
-            case 2:
-            case 3:
-            case 4:
-            case 5:
-            case 6:
-            case 7:
-            case 13:
+            case PlayerItems.SHURIKEN_ID:
+            case PlayerItems.KUNAI_ID:
+            case PlayerItems.SANBAN_SHAKEN_ID:
+            case PlayerItems.CYCLONE_SHURIKEN_ID:
+            case PlayerItems.HATCHET_ID:
+            case PlayerItems.BATTLE_AXE_ID:
+            case PlayerItems.SAI_ID:
+            case PlayerItems.KAMA_ID:
+            case PlayerItems.KATANA_ID:
                 mainWeapon.SetActive(false);
                 if (weaponDoubleShoot)
                     secondaryWeapon.SetActive(false);
                 break;
-            case 12:    // specialni spear
+            case PlayerItems.SPEAR_ID:    // specialni spear
                 mainWeapon.SetActive(false);
                 if (weaponDoubleShoot)
                     secondaryWeapon.SetActive(false);
                 anim.SetBool("Spear", false);
                 break;
-            case 8:
-            case 9:
-            case 10:
-            case 11:
+            case PlayerItems.WOODEN_BOW_ID:
+            case PlayerItems.LONGBOW_ID:
+            case PlayerItems.STEEL_BOW_ID:
+            case PlayerItems.CROSSBOW_ID:
                 // The weapon is drawn at a higher sorting order during the shot and goes back to
                 // 12 in ShootingAnimEnd.
                 mainWeaponSpriteRend.sortingOrder = 79;
@@ -1138,29 +1138,29 @@ public class PlayerController : MonoBehaviour
         switch (activeWeapon)
         {
             default:
-            case 0:
-            case 1:
-            case 2:
-            case 3:
-            case 4:
-            case 5:
-            case 6:
-            case 7:
-            case 13:
+            case PlayerItems.SHURIKEN_ID:
+            case PlayerItems.KUNAI_ID:
+            case PlayerItems.SANBAN_SHAKEN_ID:
+            case PlayerItems.CYCLONE_SHURIKEN_ID:
+            case PlayerItems.HATCHET_ID:
+            case PlayerItems.BATTLE_AXE_ID:
+            case PlayerItems.SAI_ID:
+            case PlayerItems.KAMA_ID:
+            case PlayerItems.KATANA_ID:
                 mainWeapon.SetActive(true);
                 if (weaponDoubleShoot)
                     secondaryWeapon.SetActive(true);
                 break;
-            case 12:    // specialni spear
+            case PlayerItems.SPEAR_ID:    // specialni spear
                 mainWeapon.SetActive(true);
                 if (weaponDoubleShoot)
                     secondaryWeapon.SetActive(true);
                 anim.SetBool("Spear", true);
                 break;
-            case 8:
-            case 9:
-            case 10:
-            case 11:
+            case PlayerItems.WOODEN_BOW_ID:
+            case PlayerItems.LONGBOW_ID:
+            case PlayerItems.STEEL_BOW_ID:
+            case PlayerItems.CROSSBOW_ID:
                 mainWeaponSpriteRend.sortingOrder = 12;
                 mainWeaponSpriteRend.sprite = mainWeaponShootingSprites[0];
                 break;

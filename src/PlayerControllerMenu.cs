@@ -157,7 +157,7 @@ public class PlayerControllerMenu : MonoBehaviour {
 		anim.SetFloat("vSpeed", rb.velocity.y);
 
 		// Weapon id 12 is the spear in ShopData, and it has its own animation.
-		if ( SaveManager.Instance.state.activeWeapon == 12 ) {
+		if ( SaveManager.Instance.state.activeWeapon == PlayerItems.SPEAR_ID ) {
 			anim.SetBool("Spear", true);
 		}
 		else {

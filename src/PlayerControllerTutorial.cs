@@ -265,43 +265,43 @@ public class PlayerControllerTutorial : MonoBehaviour
 
          switch (activeWeapon)
          {
-            case 0:
+            case PlayerItems.SHURIKEN_ID:
             // Any unlisted weapon number falls back to weapon 12, but activeWeapon keeps its
             // value. That matters for the switches in SetShootSpawn and the ShootingAnim methods.
             default:
                ObjectPoolerScript.current.CreateWeapons(12, 3 * coefWeapon);
                weaponPoolId = 12;
                break;
-            case 1:
+            case PlayerItems.KUNAI_ID:
                ObjectPoolerScript.current.CreateWeapons(41, 3 * coefWeapon);
                weaponPoolId = 41;
                break;
-            case 2:
+            case PlayerItems.SANBAN_SHAKEN_ID:
                ObjectPoolerScript.current.CreateWeapons(42, 3 * coefWeapon);
                weaponPoolId = 42;
                break;
-            case 3:
+            case PlayerItems.CYCLONE_SHURIKEN_ID:
                ObjectPoolerScript.current.CreateWeapons(43, 3 * coefWeapon);
                weaponPoolId = 43;
                break;
-            case 4:
+            case PlayerItems.HATCHET_ID:
                ObjectPoolerScript.current.CreateWeapons(51, 3 * coefWeapon);
                weaponPoolId = 51;
                break;
-            case 5:
+            case PlayerItems.BATTLE_AXE_ID:
                ObjectPoolerScript.current.CreateWeapons(49, 3 * coefWeapon);
                weaponPoolId = 49;
                break;
-            case 6:
+            case PlayerItems.SAI_ID:
                ObjectPoolerScript.current.CreateWeapons(44, 3 * coefWeapon);
                weaponPoolId = 44;
                break;
-            case 7:
+            case PlayerItems.KAMA_ID:
                ObjectPoolerScript.current.CreateWeapons(52, 3 * coefWeapon);
                weaponPoolId = 52;
                break;
 
-            case 8:
+            case PlayerItems.WOODEN_BOW_ID:
                // Weapons 8–11 pool 2 per shot instead of 3, use the Shoot3 trigger, and swap
                // sprites on the held weapon instead of hiding it.
                ObjectPoolerScript.current.CreateWeapons(45, 2 * coefWeapon);
@@ -311,7 +311,7 @@ public class PlayerControllerTutorial : MonoBehaviour
                mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                break;
-            case 9:
+            case PlayerItems.LONGBOW_ID:
                ObjectPoolerScript.current.CreateWeapons(46, 2 * coefWeapon);
                weaponPoolId = 46;
 
@@ -319,7 +319,7 @@ public class PlayerControllerTutorial : MonoBehaviour
                mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                break;
-            case 10:
+            case PlayerItems.STEEL_BOW_ID:
                ObjectPoolerScript.current.CreateWeapons(47, 2 * coefWeapon);
                weaponPoolId = 47;
 
@@ -327,7 +327,7 @@ public class PlayerControllerTutorial : MonoBehaviour
                mainWeaponSpriteRend = mainWeapon.GetComponent<SpriteRenderer>();
                mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                break;
-            case 11:
+            case PlayerItems.CROSSBOW_ID:
                ObjectPoolerScript.current.CreateWeapons(50, 2 * coefWeapon);
                weaponPoolId = 50;
 
@@ -336,7 +336,7 @@ public class PlayerControllerTutorial : MonoBehaviour
                mainWeaponShootingSprites = playerAppearance.mainWeaponShootingSprites;
                break;
 
-            case 12:
+            case PlayerItems.SPEAR_ID:
                ObjectPoolerScript.current.CreateWeapons(48, 3 * coefWeapon);
                weaponPoolId = 48;
 
@@ -346,7 +346,7 @@ public class PlayerControllerTutorial : MonoBehaviour
                anim.SetBool("Spear", true);
                break;
 
-            case 13:
+            case PlayerItems.KATANA_ID:
                ObjectPoolerScript.current.CreateWeapons(53, 3 * coefWeapon);
                weaponPoolId = 53;
                break;
@@ -365,17 +365,17 @@ public class PlayerControllerTutorial : MonoBehaviour
                shootSpawnDoubleShootOffset = new Vector2(0.2f, 0.15f);
             }
             break;
-         case 8:
-         case 9:
-         case 10:
-         case 11:
+         case PlayerItems.WOODEN_BOW_ID:
+         case PlayerItems.LONGBOW_ID:
+         case PlayerItems.STEEL_BOW_ID:
+         case PlayerItems.CROSSBOW_ID:
             shootSpawn = shootSpawnL;
             if (weaponDoubleShoot)
             {
                shootSpawnDoubleShootOffset = new Vector2(0, 0.2f);
             }
             break;
-         case 12:
+         case PlayerItems.SPEAR_ID:
             shootSpawn = shootSpawnR;
             if (weaponDoubleShoot)
             {
@@ -680,15 +680,15 @@ public class PlayerControllerTutorial : MonoBehaviour
             mainWeapon.SetActive(false);
             if (weaponDoubleShoot) secondaryWeapon.SetActive(false);
             break;
-         case 12:
+         case PlayerItems.SPEAR_ID:
             mainWeapon.SetActive(false);
             if (weaponDoubleShoot) secondaryWeapon.SetActive(false);
             anim.SetBool("Spear", false);
             break;
-         case 8:
-         case 9:
-         case 10:
-         case 11:
+         case PlayerItems.WOODEN_BOW_ID:
+         case PlayerItems.LONGBOW_ID:
+         case PlayerItems.STEEL_BOW_ID:
+         case PlayerItems.CROSSBOW_ID:
             mainWeaponSpriteRend.sortingOrder = 79;
             mainWeaponSpriteRend.sprite = mainWeaponShootingSprites[1];
             break;
@@ -703,15 +703,15 @@ public class PlayerControllerTutorial : MonoBehaviour
             mainWeapon.SetActive(true);
             if (weaponDoubleShoot) secondaryWeapon.SetActive(true);
             break;
-         case 12:
+         case PlayerItems.SPEAR_ID:
             mainWeapon.SetActive(true);
             if (weaponDoubleShoot) secondaryWeapon.SetActive(true);
             anim.SetBool("Spear", true);
             break;
-         case 8:
-         case 9:
-         case 10:
-         case 11:
+         case PlayerItems.WOODEN_BOW_ID:
+         case PlayerItems.LONGBOW_ID:
+         case PlayerItems.STEEL_BOW_ID:
+         case PlayerItems.CROSSBOW_ID:
             mainWeaponSpriteRend.sortingOrder = 12;
             mainWeaponSpriteRend.sprite = mainWeaponShootingSprites[0];
             break;
