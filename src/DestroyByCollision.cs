@@ -96,25 +96,25 @@ public class DestroyByCollision : MonoBehaviour
 							// not counted by type.
 							switch (objectId) 
 							{
-							case 14:
+							case ObjectPoolerInventory.Skyrider:
 								StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.Skyrider);
 								break;
-							case 16:
+							case ObjectPoolerInventory.Katon:
 								StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.Katon);
 								break;
-							case 4:
+							case ObjectPoolerInventory.Kawahige:
 								StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.Kawahige);
 								break;
-							case 28:
+							case ObjectPoolerInventory.FireSpirit:
 								StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.FireSpirit);
 								break;
-							case 3:
+							case ObjectPoolerInventory.BoarWarrior:
 								StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.BoarWarrior);
 								break;
-							case 2:
+							case ObjectPoolerInventory.DharkHound:
 								StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.DarkHound);
 								break;
-							case 1:
+							case ObjectPoolerInventory.FireNinja:
 								StatsController.instance.DestroyedEnemiesByType (EnemiesDestroyed.FireNinja);
 								break;
 							}

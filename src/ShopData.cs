@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The arrays in each group run in parallel: element i of the IDs, costs, names and descriptions
-/// describes the same item. Display order differs from ID order. For example, skin slot 1 has ID 4,
-/// so "BLACK NINJA" sits at slot 1 but uses ID 4.
+/// The IDs array of each group lists the items in shop display order; the costs, names and
+/// descriptions are indexed by ID. For example, skin slot 1 shows ID 4, "GREEN NINJA".
 /// </summary>
 public class ShopData {
 
