@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// The plain slips mended in the first commit's scripts (issue 12).
+	// Plain slips in the game's scripts: each test fails where the slip stands.
 	public class SlipTests : GameSceneTest
 	{
 		[Fact]
