@@ -6,7 +6,6 @@ namespace Host
 {
 	public static class Pool
 	{
-		const int GroundLayer = 8;
 		// What a shot or shockwave does to an enemy, hazard or enemy bullet (DestroyByCollision): the shot is used up or goes on.
 		static readonly string[] hits = { "PlayerBullet1", "PlayerBullet2", "PlayerBullet3", "GlobalShockwave", "Rocket", "Fireball", "LaserBeam", "LightningBolt" };
 		static readonly bool[] hitsUsedUp = { true, true, false, false, false, true, false, false };
@@ -27,7 +26,7 @@ namespace Host
 			soul.freezeByColl = f;
 			soul.visibilityRend = f.spriteRends[0];
 			soul.checkGround = Feet(f.gameObject, 1.5f);
-			soul.ground = 1 << GroundLayer;
+			soul.ground = 1 << Scenes.GroundLayer;
 			soul.jumpPower = 5f;
 			soul.shootSpawn = Spawn(f.gameObject);
 			soul.minShootWait = 2f;
@@ -176,7 +175,7 @@ namespace Host
 			square.velocityYMax = 1.5f;
 			Put(18, 8, ground);
 			ground = Root("GroundTimer", "GroundTimer", 0f, 0f); // secondary ground of eight pieces falling in turn (GroundTimer)
-			ground.layer = GroundLayer;
+			ground.layer = Scenes.GroundLayer;
 			GroundTimer timer = ground.AddComponent<GroundTimer>();
 			timer.coll1 = Box(ground, 2.5f, 1f, false);
 			timer.coll2 = Box(ground, 2.5f, 0.2f, false, 0.4f);
@@ -394,7 +393,7 @@ namespace Host
 		static GameObject Ground(string tag, bool body)
 		{
 			GameObject go = Root(tag, tag, 2.5f, 1f);
-			go.layer = GroundLayer;
+			go.layer = Scenes.GroundLayer;
 			Box(go, 2.5f, 1f, false);
 			go.AddComponent<PlatformEffector2D>();
 			if (body) Body(go, 1f).isKinematic = true;
@@ -454,7 +453,7 @@ namespace Host
 			Body(go, 1f);
 			PowerUpWeapon weapon = go.AddComponent<PowerUpWeapon>();
 			weapon.checkGround = Feet(go, 0.4f);
-			weapon.ground = 1 << GroundLayer;
+			weapon.ground = 1 << Scenes.GroundLayer;
 			weapon.jumpPower = 4f;
 			return go;
 		}

@@ -8,12 +8,12 @@ namespace Host
 {
 	public static class Scenes
 	{
-		// The layer of the players' ground sensors: in Unity's collision matrix it meets only the grounds' layer 8.
-		public const int GroundCheckLayer = 9;
+		// The grounds' layer, and that of the players' ground sensors: in Unity's collision matrix it meets only the grounds.
+		public const int GroundLayer = 8, GroundCheckLayer = 9;
 
 		public static void Register()
 		{
-			for (int layer = 0; layer < 32; layer++) if (layer != 8) Physics2D.IgnoreLayerCollision(GroundCheckLayer, layer);
+			for (int layer = 0; layer < 32; layer++) if (layer != GroundLayer) Physics2D.IgnoreLayerCollision(GroundCheckLayer, layer);
 			Application.persistentDataPath = Make.Setting("GAME_DATA_DIR",
 				Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ninja-runner"));
 			// The platform the player is built for.

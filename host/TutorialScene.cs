@@ -7,8 +7,6 @@ namespace Host
 {
 	public static class TutorialScene
 	{
-		const int GroundLayer = 8;
-
 		public static void Build()
 		{
 			Camera cam = Make.Add<Camera>("Main Camera");
@@ -47,7 +45,7 @@ namespace Host
 			cam.gameObject.AddComponent<CameraControllerTutorial>().player = player.transform;
 
 			GameObject ground = Make.Obj("Ground");
-			ground.layer = GroundLayer;
+			ground.layer = Scenes.GroundLayer;
 			ground.AddComponent<SpriteRenderer>().size = new Vector2(2.5f, 1f);
 			ground.AddComponent<BoxCollider2D>().size = new Vector2(2.5f, 1f);
 			ground.AddComponent<PlatformEffector2D>();
@@ -102,7 +100,7 @@ namespace Host
 			soul.GetComponent<Animator>().AddEvent("Ground", 0f, "Jump");
 			EnemyCreepySoulTutorial creepySoul = soul.AddComponent<EnemyCreepySoulTutorial>();
 			creepySoul.checkGround = Make.Obj("CheckGround", soul.transform, 0f, -0.5f);
-			creepySoul.ground = 1 << GroundLayer;
+			creepySoul.ground = 1 << Scenes.GroundLayer;
 			creepySoul.jumpPower = 4f;
 			DestroyByCollision hit = soul.AddComponent<DestroyByCollision>();
 			hit.otherObjects = new[] { "PlayerBullet1", "PlayerBullet2", "PlayerBullet3" };
